@@ -1,0 +1,14 @@
+/// <summary>
+/// The action a command triggers.
+/// </summary>
+public enum ActionCommandType
+{
+    RepeatClip,
+    ContinueTimeline,
+    NextTimeline,
+    Move,
+    Minigame,
+    Teleport,
+    EndGame,
+    Trigger
+}

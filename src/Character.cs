@@ -1,0 +1,10 @@
+/// <summary>
+/// The speaking character.
+/// </summary>
+public enum Character
+{
+    player,
+    workManager,
+    worker,
+    toke
+}

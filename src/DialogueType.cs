@@ -1,0 +1,8 @@
+/// <summary>
+/// The kind of dialogue.
+/// </summary>
+public enum DialogueType
+{
+    action,
+    ongoing
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// The two supported text languages.
+/// </summary>
+public enum Language
+{
+    fi,
+    en
+}

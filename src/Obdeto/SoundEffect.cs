@@ -1,0 +1,100 @@
+using UnityEngine;
+
+namespace Obdeto {
+    /// <summary>
+    /// Plays a preset's layers at once, each on its own AudioSource with a random clip, volume,
+    /// pitch and delay.
+    /// </summary>
+    public class SoundEffect : MonoBehaviour {
+        public SoundEffectPreset preset;
+
+        private AudioSource[] sources;
+
+        private void Awake() {
+            // Runs at Awake, so the preset must be assigned with layers set, or this throws.
+            Initialize(preset.layers.Length);
+        }
+
+        private void Initialize(int sourcesCount) {
+            // Sources are built once; later calls return unless the array was first set to null.
+            if (sources != null) {
+                return;
+            }
+
+            sources = new AudioSource[sourcesCount];
+
+            // Tuhotaan obsoletti
+            AudioSource[] components = GetComponents<AudioSource>();
+            foreach (AudioSource component in components) {
+                // Removes any AudioSources already on the object so only the ones added below
+                // remain.
+                Destroy(component);
+            }
+            components.Initialize();
+
+            for (int i = 0; i < sourcesCount; i++) {
+                sources[i] = gameObject.AddComponent<AudioSource>();
+                sources[i].playOnAwake = false;
+                sources[i].dopplerLevel = 0;
+                sources[i].spatialBlend = preset.layers[i].spatialBlend;
+                sources[i].spread = preset.layers[i].spread;
+                sources[i].minDistance = preset.layers[i].minDistance;
+                sources[i].maxDistance = preset.layers[i].maxDistance;
+                sources[i].outputAudioMixerGroup = preset.outputGroup;
+            }
+        }
+
+        [ContextMenu("PlaySound")]
+        public void PlaySoundEffect(SoundEffectPreset effect = null, float baseDelay = 0, float pitchOffset = 0, float volumeMultiplier = 1) {
+            if (effect == null)
+                effect = preset;
+
+            // Initialize returns early once sources exist, so a preset with another layer count
+            // keeps the old sources.
+            if (sources == null || sources.Length != effect.layers.Length) {
+                Initialize(effect.layers.Length);
+            }
+
+            // With waitIfPlaying, a call while any layer still sounds is dropped instead of
+            // restarting it.
+            if (effect.waitIfPlaying && IsPlaying()) {
+                return;
+            }
+
+            // Loops over the preset's layers, not the given effect's; both need the same count.
+            for (int i = 0; i < preset.layers.Length; i++) {
+                sources[i].priority = effect.layers[i].priority;
+                // Random.Range with ints excludes the upper bound, so any clip can be picked; an
+                // empty clip array throws.
+                sources[i].clip = effect.layers[i].clips[Random.Range(0, effect.layers[i].clips.Length)];
+                sources[i].volume = Random.Range(effect.layers[i].minVolume, effect.layers[i].maxVolume) * effect.masterVolume * volumeMultiplier;
+                sources[i].pitch = pitchOffset + Random.Range(effect.layers[i].minPitch, effect.layers[i].maxPitch);
+                // Each layer starts at now plus baseDelay plus its own random delay on the DSP
+                // clock.
+                double delay = AudioSettings.dspTime + baseDelay + Random.Range(effect.layers[i].minDelay, effect.layers[i].maxDelay);
+                sources[i].PlayScheduled(delay);
+            }
+        }
+
+        public bool IsPlaying() {
+            bool isPlaying = false;
+            for (int i = 0; i < sources.Length; i++) {
+                if (sources[i].isPlaying) {
+                    isPlaying = true;
+                    break;
+                }
+            }
+            return isPlaying;
+        }
+
+        public void StopSoundEffect() {
+            foreach (AudioSource source in sources) {
+                source.Stop();
+            }
+        }
+
+        public void PlayWithoutParameters() {
+            PlaySoundEffect();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Case change applied to text.
+/// </summary>
+public enum TextTransformType
+{    
+    Normal,
+    Capitalize,
+    Lowercase,
+    Uppercase,
+}

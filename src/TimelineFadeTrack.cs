@@ -1,0 +1,7 @@
+using UnityEngine.Timeline;
+
+[TrackBindingType(typeof(TimelineFadeReceiver))]
+public class TimelineFadeTrack : TrackAsset
+{
+
+}

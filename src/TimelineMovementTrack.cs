@@ -1,0 +1,7 @@
+using UnityEngine.Timeline;
+
+[TrackBindingType(typeof(TimelineMovementReceiver))]
+public class TimelineMovementTrack : TrackAsset
+{
+
+}

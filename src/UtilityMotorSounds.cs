@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class UtilityMotorSounds : MonoBehaviour
+{
+    public AudioSource motorLoopSource;
+    public AudioSource motorStopSource;
+    public AudioSource drillLoopSource;
+    public AudioSource drillStopSource;
+    private float revs;
+    private void Update()
+    {
+        // Reads revs from the EngineSounds on this same object every frame.
+        revs = GetComponent<EngineSounds>().revs;
+
+        // Jump controls the motor sounds only while the engine has revs.
+        if (revs > 0)
+        {
+            if (Input.GetButtonDown("Jump") && !motorLoopSource.isPlaying)
+            {
+                motorLoopSource.Play();
+            }
+
+            if (Input.GetButtonUp("Jump"))
+            {
+                motorLoopSource.Stop();
+                motorStopSource.Play();
+            }
+        }
+
+        // The drill sounds ignore revs and follow Fire1 alone.
+        if (Input.GetButtonDown("Fire1") && !drillLoopSource.isPlaying)
+        {
+            drillLoopSource.Play();
+        }
+
+        if (Input.GetButtonUp("Fire1"))
+        {
+            drillLoopSource.Stop();
+            drillStopSource.Play();
+        }
+    }
+}

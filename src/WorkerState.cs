@@ -1,0 +1,8 @@
+/// <summary>
+/// Worker states.
+/// </summary>
+public enum WorkerState
+{
+    Idle,
+    Move
+}
