@@ -26,7 +26,7 @@ public class LocalizationMute : MonoBehaviour
 
 		foreach (var item in trackAssets)
 		{
-			if (LocalizationManager.Instance.SelectedLanguage == Language.Finnish)
+			if (LocalizationManager.Instance.SelectedLanguage == Language.fi)
 			{
 				// The second assignment overwrites the first, so in effect only a track named "En"
 				// is muted here and all other tracks play.

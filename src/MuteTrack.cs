@@ -25,7 +25,7 @@ public class MuteTrack : MonoBehaviour
 
         foreach (var item in trackAssets)
         {
-            if (LocalizationManager.Instance.SelectedLanguage == Language.Finnish)
+            if (LocalizationManager.Instance.SelectedLanguage == Language.fi)
             {
                 item.muted = item.name == "Fi" ? false : true;
                 // This overwrites the line above, so the result depends only on whether the track

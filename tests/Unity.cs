@@ -1,0 +1,72 @@
+// The one scene helper of the tests: a fresh host per test, objects built the way Unity loads a
+// scene (inactive, components added, serialized fields set, then activated), and the sound
+// manager every menu and task calls.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Obdeto;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class UnityTest : IDisposable
+{
+    protected readonly List<(string message, LogType type)> Logs = new List<(string, LogType)>();
+    readonly string _prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
+
+    protected UnityTest()
+    {
+        Host.Reset();
+        Host.Quiet = true;
+        Environment.SetEnvironmentVariable(PlayerPrefs.FolderVariable, _prefs);
+        PlayerPrefs.DeleteAll();
+        UnityEngine.Random.InitState(1);
+        Application.logMessageReceived += OnLog;
+    }
+
+    void OnLog(string message, string stack, LogType type) => Logs.Add((message, type));
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        Host.Reset();
+        if (Directory.Exists(_prefs)) Directory.Delete(_prefs, true);
+    }
+
+    /// <summary>A new object, inactive until the scene is activated.</summary>
+    protected static GameObject Obj(string name, GameObject parent = null, bool active = true)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        else go.SetActive(false);
+        if (!active) go.SetActive(false);
+        return go;
+    }
+
+    protected static AudioClip Clip(string name, float seconds = 1f) => AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false);
+
+    /// <summary>UISoundManager with its own AudioSource for each channel, active at once.</summary>
+    protected static UISoundManager Sounds()
+    {
+        var go = Obj("UISoundManager");
+        var m = go.AddComponent<UISoundManager>();
+        foreach (string source in new[] { "commonUISource", "sliderAndScrollSource", "highlightSource", "dialogueActionSource", "answerSource" })
+            m.Set(source, go.AddComponent<AudioSource>());
+        foreach (string clip in new[] { "buttonHover", "buttonClick", "sliderMove", "menuOpen", "menuClose", "rightAnswer", "wrongAnswer" })
+            m.Set(clip, Clip(clip, 0.5f));
+        m.Set("sliderPitchCurve", new AnimationCurve(new Keyframe(0, 0.5f), new Keyframe(1, 1.5f)));
+        m.Set("sliderVolumeCurve", new AnimationCurve(new Keyframe(0, 0f), new Keyframe(1, 1f)));
+        m.Set("sliderVolume", 0.8f);
+        go.SetActive(true);
+        return m;
+    }
+
+    protected static AudioSource Source(UISoundManager m, string field) =>
+        (AudioSource)typeof(UISoundManager).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m);
+}
+
+public static class SceneExtensions
+{
+    /// <summary>Sets a serialized field by name, as scene data does.</summary>
+    public static T Set<T>(this T target, string field, object value) => Host.SetField(target, field, value);
+}
