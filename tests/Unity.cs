@@ -29,8 +29,10 @@ public abstract class UnityTest : IDisposable
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;
+        var thrown = Host.Exceptions.ToArray();
         Host.Reset();
         if (Directory.Exists(_prefs)) Directory.Delete(_prefs, true);
+        if (thrown.Length > 0) throw new AggregateException("Scripts threw during the frames", thrown);
     }
 
     /// <summary>A new object, inactive until the scene is activated.</summary>
@@ -61,12 +63,30 @@ public abstract class UnityTest : IDisposable
         return m;
     }
 
-    protected static AudioSource Source(UISoundManager m, string field) =>
-        (AudioSource)typeof(UISoundManager).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m);
+    protected static AudioSource Source(UISoundManager m, string field) => m.Get<AudioSource>(field);
+
+    /// <summary>A button whose onClick the scene wires to the given call.</summary>
+    protected static UnityEngine.UI.Button Wire(GameObject parent, UnityEngine.Events.UnityAction onClick)
+    {
+        var button = Obj("Button", parent).AddComponent<UnityEngine.UI.Button>();
+        button.onClick.AddListener(onClick);
+        return button;
+    }
 }
 
 public static class SceneExtensions
 {
     /// <summary>Sets a serialized field by name, as scene data does.</summary>
     public static T Set<T>(this T target, string field, object value) => Host.SetField(target, field, value);
+
+    /// <summary>Reads a private field by name.</summary>
+    public static T Get<T>(this object target, string field)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null) return (T)f.GetValue(target);
+        }
+        throw new ArgumentException(field);
+    }
 }
