@@ -20,6 +20,7 @@ public class ExamHandler : MonoBehaviour
     private void ActiveSelectedExam()
     {
         examUI.ActiveExam(ExamControl.Instance.SelectedExam);
+        GameManager.Instance.CurrentTask = ExamControl.Instance.SelectedExam;
     }
 
     private IEnumerator SetExamUIActive()

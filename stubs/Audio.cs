@@ -1,5 +1,6 @@
 // Stand-in for Unity audio (UnityEngine: AudioClip, AudioSource, AudioSettings, AnimationCurve;
-// UnityEngine.Audio: AudioMixer, AudioMixerGroup, AudioMixerSnapshot). No sound is made.
+// UnityEngine.Audio: AudioMixer, AudioMixerGroup, AudioMixerSnapshot). No sound is made: a source
+// only keeps its settings and whether, by the DSP clock (the host's unscaled time), it plays.
 using System.Collections.Generic;
 using System.IO;
 
@@ -33,18 +34,44 @@ namespace UnityEngine
         public float spatialBlend { get; set; }
         public float spread { get; set; }
         public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
-        [System.NonSerialized] internal bool _playing;
-        public bool isPlaying => _playing;
-        public void Play() => _playing = true;
-        public void PlayScheduled(double time) => _playing = true;
-        public void Stop() => _playing = false;
-        public void Pause() { }
-        public void UnPause() { }
+
+        // One play at a time: from _start (dspTime) for the clip's length, unless looping.
+        [System.NonSerialized] internal bool _playing, _paused;
+        [System.NonSerialized] internal double _start, _length, _pausedAt;
+
+        /// <summary>True from Play or PlayScheduled (before a scheduled start too, as in Unity) until
+        /// the clip's length has passed since its start, or Stop; false while paused.</summary>
+        public bool isPlaying => _playing && !_paused && (loop || AudioSettings.dspTime < _start + _length);
+
+        public void Play() => PlayScheduled(AudioSettings.dspTime);
+        /// <summary>Starts the clip at the given dspTime; a play still pending or sounding is replaced.</summary>
+        public void PlayScheduled(double time)
+        {
+            _playing = clip != null;
+            _paused = false;
+            _start = time;
+            _length = clip != null ? clip.length : 0;
+        }
+        public void Stop() => _playing = _paused = false;
+        public void Pause()
+        {
+            if (!isPlaying) return;
+            _paused = true;
+            _pausedAt = AudioSettings.dspTime;
+        }
+        /// <summary>Goes on from where Pause left it: the start moves on by the time spent paused.</summary>
+        public void UnPause()
+        {
+            if (!_paused) return;
+            _paused = false;
+            _start += AudioSettings.dspTime - _pausedAt;
+        }
     }
 
     public sealed class AudioSettings
     {
-        public static double dspTime { get; internal set; }
+        /// <summary>The DSP clock: the host's unscaled time, so it runs on while timeScale is 0.</summary>
+        public static double dspTime => Time.unscaledTime;
     }
 
     public struct Keyframe
@@ -57,7 +84,21 @@ namespace UnityEngine
     {
         public Keyframe[] keys;
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public float Evaluate(float time) => throw new System.NotImplementedException();
+
+        /// <summary>Linear between the keys (in time order); the end keys' values beyond them.</summary>
+        public float Evaluate(float time)
+        {
+            if (keys == null || keys.Length == 0) return 0f;
+            var sorted = (Keyframe[])keys.Clone();
+            System.Array.Sort(sorted, (a, b) => a.time.CompareTo(b.time));
+            if (time <= sorted[0].time) return sorted[0].value;
+            for (int i = 1; i < sorted.Length; i++)
+            {
+                Keyframe a = sorted[i - 1], b = sorted[i];
+                if (time <= b.time) return Mathf.Lerp(a.value, b.value, (time - a.time) / (b.time - a.time));
+            }
+            return sorted[sorted.Length - 1].value;
+        }
     }
 }
 
@@ -67,16 +108,27 @@ namespace UnityEngine.Audio
 
     public class AudioMixerSnapshot : Object
     {
-        public void TransitionTo(float timeToReach) => throw new System.NotImplementedException();
+        internal AudioMixerSnapshot() { }
+        public AudioMixer audioMixer { get; internal set; }
+
+        /// <summary>Makes this its mixer's current snapshot at once (no blend is heard here).</summary>
+        public void TransitionTo(float timeToReach) => audioMixer._current = this;
     }
 
     public class AudioMixer : Object
     {
         private readonly Dictionary<string, float> _exposed = new Dictionary<string, float>();
+        private readonly List<AudioMixerSnapshot> _snapshots = new List<AudioMixerSnapshot>();
+        internal AudioMixerSnapshot _current;
 
-        public AudioMixer(IEnumerable<string> exposedParameters)
+        /// <summary>A mixer with these exposed parameters and snapshots (Unity's default one,
+        /// "Snapshot", when none are named); the first snapshot is current.</summary>
+        public AudioMixer(IEnumerable<string> exposedParameters, params string[] snapshots)
         {
             foreach (string p in exposedParameters) _exposed[p] = 0f;
+            foreach (string s in snapshots.Length == 0 ? new[] { "Snapshot" } : snapshots)
+                _snapshots.Add(new AudioMixerSnapshot { name = s, audioMixer = this });
+            _current = _snapshots[0];
         }
 
         /// <summary>Reads the "- name: X" entries under exposedParameters in a .mixer file.</summary>
@@ -103,5 +155,8 @@ namespace UnityEngine.Audio
         }
 
         public bool GetFloat(string name, out float value) => _exposed.TryGetValue(name, out value);
+
+        /// <summary>The snapshot of that name, or null.</summary>
+        public AudioMixerSnapshot FindSnapshot(string name) => _snapshots.Find(s => s.name == name);
     }
 }

@@ -23,8 +23,19 @@ namespace UnityEngine
 
     public class Resources
     {
-        /// <summary>.json and .txt give a TextAsset, .mixer an AudioMixer; anything missing gives null.</summary>
+        static readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
+        static Resources() => Host.OnReset += _loaded.Clear;
+
+        /// <summary>.json and .txt give a TextAsset, .mixer an AudioMixer; anything missing gives null.
+        /// A loaded asset is the same object on every load, as in Unity.</summary>
         public static Object Load(string path)
+        {
+            if (!_loaded.TryGetValue(path, out Object asset) || asset == null)
+                asset = _loaded[path] = LoadFile(path);
+            return asset;
+        }
+
+        static Object LoadFile(string path)
         {
             string basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path);
             foreach (string ext in new[] { ".json", ".txt" })
