@@ -73,6 +73,7 @@ namespace UnityEngine
             t._gameObject = this;
             _components.Add(t);
             Host.Register(this);
+            Host.Register(t);
             foreach (Type type in components)
                 if (!typeof(Transform).IsAssignableFrom(type)) AddComponent(type);
         }

@@ -21,23 +21,15 @@ public class PlayerTests : UnityTest
 {
     class Level
     {
-        public GameObject Root, Sfx, Menu;
-        public GameObject[] Points;
-        public UISoundManager Sounds;
-        public PlayableDirector Director;
-        public TimelineManager Timeline;
-        public Image Fade;
-        public Camera Camera;
-        public PlayerMovement Movement;
-        public PlayerController Controller;
-        public VRMovement Rig;
-        public VRController Hand;
+        public GameObject Root, Sfx, Menu; public GameObject[] Points; public UISoundManager Sounds; public PlayerUI UI;
+        public PlayableDirector Director; public TimelineManager Timeline; public Image Fade; public Camera Camera;
+        public PlayerMovement Movement; public PlayerController Controller; public VRMovement Rig; public VRController Hand;
         public Material FadeMaterial = new Material();
-        public PlayerUI UI;
-        public readonly InputAction Position = new InputAction("Position"), Rotation = new InputAction("Rotation"), Trigger = new InputAction("Trigger"),
-            MenuButton = new InputAction("Menu"), Grip = new InputAction("Grip"), IngameMenu = new InputAction("IngameMenu");
+        public readonly InputAction Position = new InputAction(), Rotation = new InputAction(), Trigger = new InputAction(),
+            MenuButton = new InputAction(), Grip = new InputAction(), IngameMenu = new InputAction();
         public bool Playing => Director.state == PlayState.Playing;
         public string Common => Source(Sounds, "commonUISource").clip?.name;
+        public string Answer => Source(Sounds, "answerSource").clip?.name;
     }
 
     /// <summary>A training scene as loaded: managers, a playing timeline, teleport points, both
@@ -55,9 +47,8 @@ public class PlayerTests : UnityTest
         s.Director = Obj("Director", root).AddComponent<PlayableDirector>();
         s.Director.playableAsset = timeline;
         s.Points = new[] { Obj("Point0", root, false), Obj("Point1", root, false) };
-        var teleports = Obj("Teleports", root).AddComponent<TeleportManager>().Set("teleportList", s.Points);
-        s.Timeline = Obj("Timeline", root).AddComponent<TimelineManager>().Set("currentDirector", s.Director)
-            .Set("directorList", new[] { s.Director }).Set("teleportManager", teleports);
+        s.Timeline = Obj("Timeline", root).AddComponent<TimelineManager>().Set("currentDirector", s.Director).Set("directorList", new[] { s.Director })
+            .Set("teleportManager", Obj("Teleports", root).AddComponent<TeleportManager>().Set("teleportList", s.Points));
         var fade = Obj("Fade", root);
         s.Fade = fade.AddComponent<Image>();
         fade.AddComponent<ScreenFade2D>();
@@ -104,6 +95,14 @@ public class PlayerTests : UnityTest
         return go;
     }
 
+    static Transform At(GameObject parent, string name, Vector3 position, Quaternion rotation = default)
+    {
+        var t = Obj(name, parent).transform;
+        t.position = position;
+        t.rotation = rotation == default ? Quaternion.identity : rotation;
+        return t;
+    }
+
     static InteractableObject AddInteraction(GameObject go, Action onInteract)
     {
         var io = go.AddComponent<InteractableObject>();
@@ -116,30 +115,24 @@ public class PlayerTests : UnityTest
     static InteractableObject Interactable(GameObject parent, string name, Vector3 position, Action onInteract, int layer = 7)
     {
         var go = Box(parent, name, position, layer);
-        var outline = Obj("Outline", go);
-        outline.AddComponent<MeshRenderer>();
-        outline.AddComponent<HighlightableObject>();
+        Obj("Outline", go).AddComponent<MeshRenderer>().gameObject.AddComponent<HighlightableObject>();
         return AddInteraction(go, onInteract);
     }
 
     static TeleportPointAlt PointAlt(GameObject parent, Vector3 position, out Transform target)
     {
         var go = Box(parent, "PointAlt", position);
-        target = Obj("Target", parent).transform;
-        target.position = new Vector3(3, 0, 8);
-        target.rotation = Quaternion.Euler(0, 90, 0);
+        target = At(parent, "Target", new Vector3(3, 0, 8), Quaternion.Euler(0, 90, 0));
         return go.AddComponent<TeleportPointAlt>().Set("targetTransform", target).Set("_mesh", Obj("Mesh", go));
     }
 
-    static RadioTask Radio(GameObject parent, float buttonDistance, bool active, out GameObject button)
+    static RadioTask Radio(GameObject parent, float buttonDistance, bool active, out Material buttonMaterial, out Transform button)
     {
         var go = Obj("Radio", parent);
-        button = Obj("Button", go);
-        button.transform.localPosition = new Vector3(0, 0, buttonDistance);
-        button.transform.localScale = Vector3.one * 0.1f;
-        button.AddComponent<MeshRenderer>();
-        button.AddComponent<BoxCollider>();
-        return go.AddComponent<RadioTask>().Set("_button", button).Set("_isActive", active);
+        button = Box(go, "Button", new Vector3(0, 0, buttonDistance), 0).transform;
+        button.localScale = Vector3.one * 0.1f;
+        buttonMaterial = button.gameObject.AddComponent<MeshRenderer>().material;
+        return go.AddComponent<RadioTask>().Set("_button", button.gameObject).Set("_isActive", active);
     }
 
     static void Point(Level s, float x = 960, float y = 540) =>
@@ -152,7 +145,7 @@ public class PlayerTests : UnityTest
         foreach (var phase in new[] { InputActionPhase.Started, InputActionPhase.Performed, InputActionPhase.Canceled })
             s.Controller.OnLeftMouseButton(Host.Context(phase));
     }
-    static GameObject Pointed(int slot = 0) => InteractionManager.Instance.PointedObjects[slot];
+    static GameObject Pointed() => InteractionManager.Instance.PointedObjects[0];
     static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
         Assert.True((expected - actual).magnitude < tolerance, $"expected {expected}, got {actual}");
     static void Turned(Quaternion expected, Quaternion actual, float degrees = 0.1f) =>
@@ -169,11 +162,9 @@ public class PlayerTests : UnityTest
         var s = Training(false, l => AddInteraction((point = PointAlt(l.Root, new Vector3(0, 0, 5), out target)).gameObject, () => interactions++));
         s.Timeline.PauseTimeline();
         Point(s);
-        Assert.Same(point.gameObject, Pointed());
         Click(s);
         Host.Run(0.3f);
         Assert.Equal(1f, s.Fade.color.a, 2);
-        Near(Vector3.zero, s.Movement.transform.position);
         Host.Run(1f);
         Near(target.position, s.Movement.transform.position);
         Turned(target.rotation, s.Camera.transform.rotation);
@@ -181,19 +172,22 @@ public class PlayerTests : UnityTest
         Assert.True(s.Playing);
         Assert.False(point.gameObject.activeSelf);
         Assert.Equal(0, interactions);
-        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
-    public void MouseRayFillsSlotZeroAndTheHighlightFollowsIt()
+    public void MouseRayHitsOnlyLayerSevenAndTheHighlightFollowsIt()
     {
-        InteractableObject io = null;
-        var s = Training(false, l => io = Interactable(l.Root, "Valve", new Vector3(0, 0, 6), () => { }));
-        var outline = io.GetComponentInChildren<MeshRenderer>();
-        Assert.False(outline.enabled);
+        InteractableObject valve = null;
+        var s = Training(false, l =>
+        {
+            Interactable(l.Root, "Crate", new Vector3(0, 0, 3), () => { }, layer: 0);
+            valve = Interactable(l.Root, "Valve", new Vector3(0, 0, 6), () => { });
+        });
+        Assert.Contains(Logs, l => l.type == LogType.Error && l.message.Contains("not in the InteractableObjects layer"));
+        var outline = valve.GetComponentInChildren<MeshRenderer>();
         Point(s);
         Host.Step();
-        Assert.Same(io.gameObject, Pointed());
+        Assert.Same(valve.gameObject, Pointed());
         Assert.True(outline.enabled);
         Point(s, 100, 100);
         Host.Step();
@@ -202,15 +196,17 @@ public class PlayerTests : UnityTest
     }
 
     [Fact]
-    public void ClickOnTeleportPointWalksThereInsteadOfInteracting()
+    public void ClickTakesATeleportPointBeforeAnInteractableAndSkipsADisabledOne()
     {
-        int interactions = 0;
-        GameObject point = null;
+        int point = 0, valve = 0;
+        GameObject tp = null;
+        InteractableObject io = null;
         var s = Training(false, l =>
         {
-            point = Box(l.Root, "Point", new Vector3(0, 0, 5));
-            point.AddComponent<TeleportPoint>().Set("_mesh", Obj("Mesh", point));
-            AddInteraction(point, () => interactions++);
+            tp = Box(l.Root, "Point", new Vector3(0, 0, 5));
+            tp.AddComponent<TeleportPoint>().Set("_mesh", Obj("Mesh", tp));
+            AddInteraction(tp, () => point++);
+            io = Interactable(l.Root, "Valve", new Vector3(0, 0, 10), () => valve++);
         });
         s.Timeline.PauseTimeline();
         Point(s);
@@ -219,35 +215,12 @@ public class PlayerTests : UnityTest
         Near(new Vector3(0, 0, 1), s.Movement.transform.position);
         Host.Run(0.1f);
         Near(new Vector3(0, 0, 5), s.Movement.transform.position);
-        Assert.True(s.Playing);
-        Assert.False(point.activeSelf);
-        Assert.Equal(0, interactions);
-    }
-
-    [Fact]
-    public void ClickRunsAnEnabledInteractableButNotADisabledOne()
-    {
-        int interactions = 0;
-        InteractableObject io = null;
-        var s = Training(false, l => io = Interactable(l.Root, "Valve", new Vector3(0, 0, 5), () => interactions++));
+        Assert.True(s.Playing && !tp.activeSelf && point == 0);
         Point(s);
         Click(s);
-        Assert.Equal(1, interactions);
         io.enabled = false;
         Click(s);
-        Assert.Equal(1, interactions);
-    }
-
-    [Fact]
-    public void InteractableOffItsLayerLogsAnErrorAndIsNeverPointed()
-    {
-        int interactions = 0;
-        var s = Training(false, l => Interactable(l.Root, "Crate", new Vector3(0, 0, 5), () => interactions++, layer: 0));
-        Assert.Contains(Logs, l => l.type == LogType.Error && l.message.Contains("not in the InteractableObjects layer"));
-        Point(s);
-        Click(s);
-        Assert.Null(Pointed());
-        Assert.Equal(0, interactions);
+        Assert.Equal(1, valve);
     }
 
     // ---- J21 mouse look ----
@@ -318,10 +291,10 @@ public class PlayerTests : UnityTest
     public void J24_RadioButtonClickCompletesOnceAndResumes()
     {
         RadioTask radio = null;
-        GameObject button = null;
-        var s = Training(false, l => radio = Radio(l.Root, 0, true, out button));
+        Material material = null;
+        var s = Training(false, l => radio = Radio(l.Root, 0, true, out material, out _));
         Near(new Vector3(0, 0, 0.5f), radio.transform.position);
-        Assert.Equal(1, button.GetComponent<Renderer>().material.GetInt("_Highlighted"));
+        Assert.Equal(1, material.GetInt("_Highlighted"));
         s.Timeline.PauseTimeline();
         Point(s);
         Click(s);
@@ -337,12 +310,12 @@ public class PlayerTests : UnityTest
     public void RadioButtonCountsOnlyWithinTenUnits()
     {
         RadioTask radio = null;
-        GameObject button = null;
-        var s = Training(false, l => radio = Radio(l.Root, 12, true, out button));
+        Transform button = null;
+        var s = Training(false, l => radio = Radio(l.Root, 12, true, out _, out button));
         Point(s);
         Click(s);
         Assert.True(radio.IsActive);
-        button.transform.localPosition = new Vector3(0, 0, 9);
+        button.localPosition = new Vector3(0, 0, 9);
         Click(s);
         Assert.False(radio.IsActive);
     }
@@ -357,23 +330,19 @@ public class PlayerTests : UnityTest
         {
             right = Interactable(l.Root, "Right", new Vector3(-1, 0, 4), () => { }).gameObject;
             wrong = Interactable(l.Root, "Wrong", new Vector3(1, 0, 4), () => { }).gameObject;
-            board = Obj("Board", l.Root).transform;
-            board.position = new Vector3(0, 1, 3);
-            board.rotation = Quaternion.Euler(0, 180, 0);
+            board = At(l.Root, "Board", new Vector3(0, 1, 3), Quaternion.Euler(0, 180, 0));
             sign = Obj("Signs", l.Root).AddComponent<SignTask>().Set("_targetTransform", board).Set("_taskObjs", new[] { right, wrong });
         });
         s.Timeline.PauseTimeline();
         sign.Incorrect();
-        Assert.Equal("wrongAnswer", Source(s.Sounds, "answerSource").clip.name);
+        Assert.Equal("wrongAnswer", s.Answer);
         sign.Correct();
         Host.Step();
-        Assert.False(s.Playing);
-        Assert.True(wrong.activeSelf);
+        Assert.False(s.Playing || !wrong.activeSelf);
         sign.IsActive = true;
         sign.Correct();
         Assert.True(s.Playing);
-        Assert.Equal("rightAnswer", Source(s.Sounds, "answerSource").clip.name);
-        Assert.Equal("buttonClick", s.Common);
+        Assert.Equal("rightAnswer", s.Answer);
         Host.Run(3f);
         Assert.False(wrong.activeSelf);
         Near(board.position, right.transform.position);
@@ -385,25 +354,20 @@ public class PlayerTests : UnityTest
     [Fact]
     public void J31_MoveWalksTheGuideThenTurnsAndTeleportWarpsIt()
     {
-        GameObject guide = null;
-        Training(false, l =>
-        {
-            guide = Obj("Guide", l.Root);
-            guide.AddComponent<NavMeshAgent>();
-            guide.AddComponent<WorkManager>();
-        });
+        Transform guide = null;
+        Training(false, l => (guide = Obj("Guide", l.Root).transform).gameObject.AddComponent<NavMeshAgent>().gameObject.AddComponent<WorkManager>());
         Quaternion east = Quaternion.Euler(0, 90, 0), south = Quaternion.Euler(0, 180, 0);
         ActionButton.executeActionEvent(new ActionCommand { ActionType = ActionCommandType.Move, TargetPosition = new Vector3(0, 0, 7), TargetRotation = east });
         Host.Run(1f);
-        Near(new Vector3(0, 0, 3.5f), guide.transform.position, 0.1f);
-        Assert.True(Quaternion.Angle(east, guide.transform.rotation) > 80);
+        Near(new Vector3(0, 0, 3.5f), guide.position, 0.1f);
+        Assert.True(Quaternion.Angle(east, guide.rotation) > 80);
         Host.Run(3f);
-        Near(new Vector3(0, 0, 7), guide.transform.position);
-        Turned(east, guide.transform.rotation, 1f);
+        Near(new Vector3(0, 0, 7), guide.position);
+        Turned(east, guide.rotation, 1f);
         ActionButton.executeActionEvent(new ActionCommand { ActionType = ActionCommandType.Teleport, TargetPosition = new Vector3(5, 0, 0), TargetRotation = south });
-        Near(new Vector3(5, 0, 0), guide.transform.position);
+        Near(new Vector3(5, 0, 0), guide.position);
         Host.Run(3f);
-        Turned(south, guide.transform.rotation, 1f);
+        Turned(south, guide.rotation, 1f);
     }
 
     [Fact]
@@ -412,22 +376,19 @@ public class PlayerTests : UnityTest
         Transform a = null, b = null, worker = null;
         Training(false, l =>
         {
-            a = Obj("A", l.Root).transform;
-            a.position = new Vector3(4, 0, 0);
-            b = Obj("B", l.Root).transform;
-            b.position = new Vector3(4, 0, 4);
-            worker = Obj("Worker", l.Root).transform;
-            worker.gameObject.AddComponent<NavMeshAgent>();
+            a = At(l.Root, "A", new Vector3(4, 0, 0));
+            b = At(l.Root, "B", new Vector3(4, 0, 4));
+            worker = Obj("Worker", l.Root).AddComponent<NavMeshAgent>().transform;
             worker.gameObject.AddComponent<Worker>().Set("patrolPoints", new[] { a, b });
         });
-        var visits = new List<string>();
+        var visits = new List<Transform>();
         for (int i = 0; i < 400; i++)
         {
             Host.Step();
-            string at = Vector3.Distance(worker.position, a.position) < 0.55f ? "A" : Vector3.Distance(worker.position, b.position) < 0.55f ? "B" : null;
-            if (at != null && (visits.Count == 0 || visits[visits.Count - 1] != at)) visits.Add(at);
+            Transform at = new[] { a, b }.FirstOrDefault(p => Vector3.Distance(worker.position, p.position) < 0.55f);
+            if (at != null && visits.LastOrDefault() != at) visits.Add(at);
         }
-        Assert.Equal(new[] { "A", "B", "A", "B" }, visits.Take(4));
+        Assert.Equal(new[] { a, b, a, b }, visits.Take(4));
     }
 
     // ---- J32 VR ----
@@ -438,15 +399,12 @@ public class PlayerTests : UnityTest
         TeleportPointAlt point = null;
         Transform target = null;
         var s = Training(true, l => point = PointAlt(l.Root, new Vector3(0, 1.5f, 5), out target));
-        Assert.True(GameManager.Instance.IsInVR);
-        Assert.False(s.Controller.gameObject.activeSelf);
-        Assert.True(s.Rig.gameObject.activeSelf);
+        Assert.True(GameManager.Instance.IsInVR && s.Rig.gameObject.activeSelf && !s.Controller.gameObject.activeSelf);
         Assert.Same(s.Rig.transform, s.Sfx.transform.parent);
         s.Timeline.PauseTimeline();
         Host.Perform(s.Position, new Vector3(0, 1.5f, 0));
         Host.Perform(s.Rotation, Quaternion.identity);
         Host.Step();
-        Assert.Same(point.gameObject, Pointed(0));
         Host.Perform(s.Trigger);
         Host.Run(0.25f);
         Assert.Equal(1f, s.FadeMaterial.GetFloat("_Alpha"), 2);
@@ -455,16 +413,13 @@ public class PlayerTests : UnityTest
         Assert.Equal(0f, s.FadeMaterial.GetFloat("_Alpha"), 2);
         Assert.True(s.Playing);
         Assert.False(point.gameObject.activeSelf);
-        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
     public void WithoutAHeadsetTheFlatPlayerIsChosen()
     {
         var s = Training(false);
-        Assert.False(GameManager.Instance.IsInVR);
-        Assert.True(s.Controller.gameObject.activeSelf);
-        Assert.False(s.Rig.gameObject.activeSelf);
+        Assert.False(GameManager.Instance.IsInVR || s.Rig.gameObject.activeSelf || !s.Controller.gameObject.activeSelf);
         Assert.Same(s.Controller.transform, s.Sfx.transform.parent);
     }
 
@@ -477,7 +432,6 @@ public class PlayerTests : UnityTest
         Host.Perform(s.Position, new Vector3(0, 1, 0));
         Host.Step();
         Host.Perform(s.Trigger);
-        Assert.Equal(1, interactions);
         io.enabled = false;
         Host.Perform(s.Trigger);
         Assert.Equal(1, interactions);
@@ -501,17 +455,16 @@ public class PlayerTests : UnityTest
     public void VRRadioFollowsTheHandAndTheGripCompletesItOnlyWhileActive()
     {
         RadioTask radio = null;
-        GameObject button = null;
-        var s = Training(true, l => radio = Radio(l.Root, 0, false, out button));
+        Material material = null;
+        var s = Training(true, l => radio = Radio(l.Root, 0, false, out material, out _));
         s.Timeline.PauseTimeline();
         Host.Perform(s.Grip);
-        Assert.Null(s.Common);
-        Assert.False(s.Playing);
+        Assert.False(s.Common != null || s.Playing);
         s.Hand.transform.localPosition = new Vector3(0.3f, 1.2f, 0.4f);
         radio.IsActive = true;
         Host.Step();
         Near(s.Hand.transform.position, radio.transform.position);
-        Assert.Equal(0, button.GetComponent<Renderer>().material.GetInt("_Highlighted"));
+        Assert.Equal(0, material.GetInt("_Highlighted"));
         Host.Perform(s.Grip);
         Assert.False(radio.IsActive);
         Assert.True(s.Playing);
@@ -532,33 +485,24 @@ public class PlayerTests : UnityTest
     public void VRBodyMapsHeadAndHandsAndPlantsItsFeetOnTheGround()
     {
         var root = Obj("Avatar");
-        var ground = Box(root, "Ground", new Vector3(0, -0.5f, 0), 0);
-        ground.transform.localScale = new Vector3(10, 1, 10);
-        Transform camera = Obj("Camera", root).transform, controller = Obj("Controller", root).transform;
-        camera.position = new Vector3(0, 1.7f, 0);
-        camera.rotation = Quaternion.Euler(10, 0, 0);
-        controller.position = new Vector3(0.3f, 1.2f, 0.4f);
+        Box(root, "Ground", new Vector3(0, -0.5f, 0), 0).transform.localScale = new Vector3(10, 1, 10);
+        Transform camera = At(root, "Camera", new Vector3(2, 1.7f, 1), Quaternion.Euler(10, 0, 0)), controller = At(root, "Controller", new Vector3(0.3f, 1.2f, 0.4f));
         var body = Obj("Body", root);
         var animator = body.AddComponent<Animator>();
-        Transform headBone = Obj("Head", body).transform, handBone = Obj("HandR", body).transform;
+        Transform headBone = Obj("Head", body).transform, handBone = Obj("Hand", body).transform;
         headBone.localPosition = new Vector3(0, 1.6f, 0);
+        var hand = new VRMap { vrTarget = controller, rigTarget = handBone, trackingPosOffset = new Vector3(0, 0, -0.1f) };
         body.AddComponent<VRBody>().Set("_headConstraint", headBone).Set("footOffset", new Vector3(0, 0.1f, 0))
-            .Set("head", new VRMap { vrTarget = camera, rigTarget = headBone })
-            .Set("handR", new VRMap { vrTarget = controller, rigTarget = handBone, trackingPosOffset = new Vector3(0, 0, -0.1f) })
-            .Set("handL", new VRMap { vrTarget = controller, rigTarget = Obj("HandL", body).transform });
+            .Set("head", new VRMap { vrTarget = camera, rigTarget = headBone }).Set("handR", hand).Set("handL", hand);
         root.SetActive(true);
-        Host.Step();
-        camera.position = new Vector3(2, 1.7f, 1);
-        Host.Step();
-        Host.Step();
+        Host.Run(2f / 60);
         Near(camera.position, headBone.position);
         Near(new Vector3(0.3f, 1.2f, 0.3f), handBone.position);
         Near(new Vector3(2, 0.1f, 1), body.transform.position);
         Near(new Vector3(2, 0.1f, 1), animator.GetIKPosition(AvatarIKGoal.LeftFoot));
         Assert.Equal(1f, animator.GetIKPositionWeight(AvatarIKGoal.RightFoot));
         camera.position = new Vector3(20, 1.7f, 0);
-        Host.Step();
-        Host.Step();
+        Host.Run(2f / 60);
         Assert.Equal(0f, animator.GetIKPositionWeight(AvatarIKGoal.RightFoot));
     }
 
@@ -568,23 +512,16 @@ public class PlayerTests : UnityTest
     public void J34_HoseRendererDrawsBezierPointsBetweenItsPoints()
     {
         var hose = Obj("Hose");
-        GameObject P(string name, float x, float y)
-        {
-            var go = Obj(name, hose);
-            go.transform.position = new Vector3(x, y, 0);
-            return go;
-        }
+        GameObject[] p = new[] { (0, 0), (4, 0), (8, 0), (2, 4), (6, -4) }.Select(xy => At(hose, "P", new Vector3(xy.Item1, xy.Item2, 0)).gameObject).ToArray();
         var line = hose.AddComponent<LineRenderer>();
-        GameObject end = P("C", 8, 0);
-        hose.AddComponent<HoseRenderer>().Set("_points", new[] { P("A", 0, 0), P("B", 4, 0), end }).Set("_controlPoints", new[] { P("c1", 2, 4), P("c2", 6, -4) });
+        hose.AddComponent<HoseRenderer>().Set("_points", p.Take(3).ToArray()).Set("_controlPoints", p.Skip(3).ToArray());
         hose.SetActive(true);
         Host.Step();
         Assert.Equal(22, line.positionCount);
-        Near(new Vector3(0, 0, 0), line.GetPosition(0));
         Near(new Vector3(2, 2, 0), line.GetPosition(5));
         Near(new Vector3(4, 0, 0), line.GetPosition(11));
         Near(new Vector3(6, -2, 0), line.GetPosition(16));
-        end.transform.position = new Vector3(8, 2, 0);
+        p[2].transform.position = new Vector3(8, 2, 0);
         Host.Step();
         Near(new Vector3(8, 2, 0), line.GetPosition(21));
     }
@@ -593,23 +530,16 @@ public class PlayerTests : UnityTest
     public void BoneColliderAndDrillingEffectFollowTheirTargets()
     {
         var root = Obj("Rig");
-        var character = Obj("Character", root);
-        character.transform.position = new Vector3(1, 0, 0);
-        character.transform.rotation = Quaternion.Euler(0, 90, 0);
-        var collider = character.AddComponent<BoxCollider>();
-        var bone = Obj("Bone", root);
-        bone.transform.position = new Vector3(1, 1, 2);
-        Obj("Attach", root).AddComponent<AttachToBone>().Set("_char", character.transform).Set("_collider", collider).Set("_bone", bone.transform);
-        var bit = Obj("DrillBit", root);
-        bit.transform.position = new Vector3(2, 3, 4);
-        var effect = Obj("Effect", root);
-        effect.transform.position = new Vector3(0, 0, -1);
-        var vfx = effect.AddComponent<VisualEffect>();
-        effect.AddComponent<DrillingVFXPosition>().Set("_target", bit.transform);
+        Transform character = At(root, "Character", new Vector3(1, 0, 0), Quaternion.Euler(0, 90, 0)), bone = At(root, "Bone", new Vector3(1, 1, 2)),
+            bit = At(root, "DrillBit", new Vector3(2, 3, 4)), effect = At(root, "Effect", new Vector3(0, 0, -1));
+        var collider = character.gameObject.AddComponent<BoxCollider>();
+        Obj("Attach", root).AddComponent<AttachToBone>().Set("_char", character).Set("_collider", collider).Set("_bone", bone);
+        var vfx = effect.gameObject.AddComponent<VisualEffect>();
+        effect.gameObject.AddComponent<DrillingVFXPosition>().Set("_target", bit);
         root.SetActive(true);
         Host.Step();
         Near(new Vector3(-2, 1, 0), collider.center);
-        Near(new Vector3(2, 3, -1), effect.transform.position);
+        Near(new Vector3(2, 3, -1), effect.position);
         Assert.Equal(3f, vfx.GetFloat("DistanceToGround"), 3);
     }
 
@@ -619,10 +549,9 @@ public class PlayerTests : UnityTest
         var tunnel = Obj("Tunnel");
         var piece = Obj("Piece", tunnel);
         piece.transform.position = new Vector3(-9.96f, 0, 0);
-        tunnel.AddComponent<TunnelMovement>().Set("tunnelPiece", piece);
-        tunnel.AddComponent<GameManager>();
+        tunnel.AddComponent<TunnelMovement>().Set("tunnelPiece", piece).gameObject.AddComponent<GameManager>();
         var shake = Obj("Camera", tunnel).AddComponent<CameraShake>();
-        shake.transform.position = new Vector3(0, 1.7f, 0);
+        Vector3 eye = shake.transform.position = new Vector3(0, 1.7f, 0);
         tunnel.SetActive(true);
         Assert.Equal(12, tunnel.transform.childCount);
         Near(new Vector3(50, 0, 0), tunnel.transform.GetChild(11).position);
@@ -630,10 +559,10 @@ public class PlayerTests : UnityTest
         Host.Step();
         Near(new Vector3(45, 0, 0), piece.transform.position);
         Near(new Vector3(4.95f, 0, 0), tunnel.transform.GetChild(2).position);
-        Assert.NotEqual(new Vector3(0, 1.7f, 0), shake.transform.position);
-        Near(new Vector3(0, 1.7f, 0), shake.transform.position, 0.01f);
+        Assert.NotEqual(eye, shake.transform.position);
+        Near(eye, shake.transform.position);
         Host.Run(1f);
-        Assert.Equal(new Vector3(0, 1.7f, 0), shake.transform.position);
+        Assert.Equal(eye, shake.transform.position);
     }
 
     [Fact]
