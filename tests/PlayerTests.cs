@@ -424,13 +424,19 @@ public class PlayerTests : UnityTest
     }
 
     [Fact]
-    public void VRTriggerRunsAnEnabledInteractableButNotADisabledOne()
+    public void LeftHandPointsIntoSlotOneAndItsTriggerSkipsADisabledInteractable()
     {
         int interactions = 0;
         InteractableObject io = null;
-        var s = Training(true, l => io = Interactable(l.Root, "Valve", new Vector3(0, 1, 4), () => interactions++));
+        var s = Training(true, l =>
+        {
+            l.Hand.name = "LeftHand Controller";
+            io = Interactable(l.Root, "Valve", new Vector3(0, 1, 4), () => interactions++);
+        });
         Host.Perform(s.Position, new Vector3(0, 1, 0));
         Host.Step();
+        Assert.Same(io.gameObject, InteractionManager.Instance.PointedObjects[1]);
+        Assert.Null(Pointed());
         Host.Perform(s.Trigger);
         io.enabled = false;
         Host.Perform(s.Trigger);
