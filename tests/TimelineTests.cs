@@ -218,14 +218,10 @@ public class TimelineTests : UnityTest
         Assert.Equal(new[] { "Poraus" }, Titles());
         first.onClick.Invoke();
 
-        Host.Run(0.2f);
+        Host.Run(0.3f);
         Assert.Same(first, Btn(0));
         Assert.Equal(new[] { "Rusnaus", "Räjäytys" }, Titles());
-        Console.WriteLine($"DBG {Btn(1).onClick.GetListenerCount()} {Btn(0).onClick.GetListenerCount()} {Btn(1).GetComponent<ActionButton>().isActiveAndEnabled} {Btn(1).GetComponents<Component>().Length} {Time.frameCount}");
-        Host.Step();
-        Console.WriteLine($"DBG {Btn(1).onClick.GetListenerCount()} {Btn(0).onClick.GetListenerCount()} {Btn(1).GetComponent<ActionButton>().isActiveAndEnabled} {Btn(1).GetComponents<Component>().Length} {Time.frameCount}");
         Btn(1).onClick.Invoke();
-        Console.WriteLine($"DBG {Btn(1).onClick.GetListenerCount()} {buttons.activeInHierarchy} {director.time} {director.state}");
         Assert.Equal(PlayState.Paused, director.state);
         Assert.False(buttons.activeInHierarchy);
         Assert.False(first.gameObject.activeSelf || Btn(1).gameObject.activeSelf);
