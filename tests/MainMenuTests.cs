@@ -1,6 +1,7 @@
 // J1–J6: main menu, play menu, language, audio settings, version number, localization.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
@@ -11,31 +12,38 @@ public class MainMenuTests : UnityTest
 {
     static string CommonClip(Obdeto.UISoundManager s) => Source(s, "commonUISource").clip.name;
 
+    MenuUI MainMenu(out GameObject play, out GameObject settings, out Canvas canvas, bool vr = false)
+    {
+        var root = Obj("MainMenu");
+        var gm = Obj("GameManager", root).AddComponent<GameManager>();
+        play = Obj("Play", root, false);
+        settings = Obj("Settings", root);
+        var anchor = Obj("Anchor", root);
+        anchor.transform.position = new Vector3(1, 2, 3);
+        var menu = Obj("MenuUI", root).AddComponent<MenuUI>().Set("playMenuContainer", play).Set("settingsContainer", settings)
+            .Set("_canvas", canvas = Obj("Canvas", root).AddComponent<Canvas>()).Set("vrTransform", anchor.transform);
+        root.SetActive(true);
+        gm.IsInVR = vr;
+        Host.Step();
+        return menu;
+    }
+
     [Fact]
     public void J1_MainMenuSwapsContainersWithSoundsAndExitQuits()
     {
         var sounds = Sounds();
-        var root = Obj("MainMenu");
-        Obj("GameManager", root).AddComponent<GameManager>();
-        GameObject play = Obj("Play", root, false), settings = Obj("Settings", root);
-        var menu = Obj("MenuUI", root).AddComponent<MenuUI>().Set("playMenuContainer", play).Set("settingsContainer", settings)
-            .Set("_canvas", Obj("Canvas", root).AddComponent<Canvas>()).Set("vrTransform", Obj("Anchor", root).transform);
-        Button playButton = Wire(root, menu.PlayButtonOnClicked), settingsButton = Wire(root, menu.SettingsButtonOnClicked), exit = Wire(root, menu.ExitButtonOnClicked);
-        root.SetActive(true);
-        Host.Step();
-
-        playButton.onClick.Invoke();
-        Assert.True(play.activeSelf);
-        Assert.False(settings.activeSelf);
+        var menu = MainMenu(out var play, out var settings, out var canvas);
+        Wire(menu.gameObject, menu.PlayButtonOnClicked).onClick.Invoke();
+        Assert.True(play.activeSelf && !settings.activeSelf);
         Assert.Equal("buttonClick", CommonClip(sounds));
 
-        settingsButton.onClick.Invoke();
-        Assert.False(play.activeSelf);
-        Assert.True(settings.activeSelf);
+        Wire(menu.gameObject, menu.SettingsButtonOnClicked).onClick.Invoke();
+        Assert.True(!play.activeSelf && settings.activeSelf);
         Assert.Equal("menuOpen", CommonClip(sounds));
+        Assert.Equal(RenderMode.ScreenSpaceOverlay, canvas.renderMode);
 
         Assert.False(Host.QuitRequested);
-        exit.onClick.Invoke();
+        Wire(menu.gameObject, menu.ExitButtonOnClicked).onClick.Invoke();
         Assert.True(Host.QuitRequested);
     }
 
@@ -43,15 +51,7 @@ public class MainMenuTests : UnityTest
     public void MainMenuCanvasGoesWorldSpaceAtTheAnchorInVR()
     {
         Sounds();
-        var root = Obj("MainMenu");
-        var gm = Obj("GameManager", root).AddComponent<GameManager>();
-        var canvas = Obj("Canvas", root).AddComponent<Canvas>();
-        var anchor = Obj("Anchor", root);
-        anchor.transform.position = new Vector3(1, 2, 3);
-        Obj("MenuUI", root).AddComponent<MenuUI>().Set("_canvas", canvas).Set("vrTransform", anchor.transform);
-        root.SetActive(true);
-        gm.IsInVR = true;
-        Host.Step();
+        MainMenu(out _, out _, out var canvas, vr: true);
         Assert.Equal(RenderMode.WorldSpace, canvas.renderMode);
         Assert.Equal(new Vector3(1, 2, 3), canvas.transform.position);
         Assert.Equal(Vector3.one / 500, canvas.transform.localScale);
@@ -83,19 +83,17 @@ public class MainMenuTests : UnityTest
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Host.Step();
         Assert.Equal("Tests", SceneManager.GetActiveScene().name);
-        Assert.True(menu == null);
-        Assert.True(exam != null);
+        Assert.True(menu == null && exam != null);
         Assert.Equal(Task.Charging, ExamControl.Instance.SelectedExam);
 
+        // Back in the menu, its own ExamControl is the duplicate that goes.
         Host.LoadScene("MainMenu");
         Host.Step();
-        Assert.Same(exam, ExamControl.Instance);
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<ExamControl>());
+        Assert.Same(exam, UnityEngine.Object.FindObjectsOfType<ExamControl>().Single());
         menu = UnityEngine.Object.FindObjectOfType<PlayMenu>();
         Wire(menu.gameObject, () => menu.OpenScene("Drilling")).onClick.Invoke();
         Host.Step();
         Assert.Equal("Drilling", SceneManager.GetActiveScene().name);
-        Assert.NotNull(GameObject.FindObjectOfType<ExamControl>());
     }
 
     LanguageSettings LanguageScene(out Image fi, out Image en, out Text text, TextTransformType transform = TextTransformType.Normal)

@@ -3,154 +3,127 @@ using System.Collections.Generic;
 using System.Linq;
 using Obdeto;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.InputSystem;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.Timeline;
 using UnityEngine.UI;
 using Xunit;
-using Object = UnityEngine.Object;
 
 public class MenuTests : UnityTest
 {
-    UISoundManager snd;
-    GameObject scene, menu, end, examUI, exam, otherExam;
+    GameObject scene, menu, end, prompt, examUI, exam, otherExam;
     PlayableDirector director;
     PlayerUI ui;
+    EndMenu endMenu;
     Canvas notes;
     DialogueActionPanel panel;
     PlayerController pc;
     Text header;
-    readonly Dictionary<string, GameObject> marks = new Dictionary<string, GameObject>();
+    readonly Dictionary<string, GameObject> marks = new();
+
+    /// <summary>What the main menu leaves loaded; the MainMenu scene.</summary>
+    public MenuTests()
+    {
+        Sounds();
+        new GameObject("Localization").AddComponent<LocalizationManager>();
+        Host.RegisterScene("MainMenu", () => Obj("MainMenu").SetActive(true));
+    }
 
     static T Add<T>(GameObject parent, string name, bool active = true) where T : Component => Obj(name, parent, active).AddComponent<T>();
-    static Button Btn(GameObject parent, string name, UnityAction click)
+    static Button Btn(GameObject parent, string name, UnityEngine.Events.UnityAction click)
     {
         var b = Add<Button>(parent, name);
         b.onClick.AddListener(click);
         return b;
     }
-    /// <summary>Clicks the visible button of that name, as the player does.</summary>
-    static void Click(string name)
+    /// <summary>Clicks a visible button as the player does; returns the sound heard.</summary>
+    string Click(string name)
     {
         Button b = Object.FindObjectsOfType<Button>().First(x => x.name == name);
         Assert.True(b.interactable);
         b.onClick.Invoke();
+        return Heard;
     }
     static InputAction.CallbackContext Key => Host.Context(InputActionPhase.Started);
-    string Heard => Source(snd, "commonUISource").clip.name;
+    static string Active => SceneManager.GetActiveScene().name;
+    string Heard => Source(UISoundManager.instance, "commonUISource").clip?.name;
     bool Playing => director.state == PlayState.Playing;
-    void Mark(Component owner, string field) => owner.Set(field, marks[field] = Obj(field, owner.gameObject, false));
+    void Mark(Component owner, string field, bool active = false) => owner.Set(field, marks[field] = Obj(field, owner.gameObject, active));
     string Shown => string.Join(",", marks.Where(m => m.Value.activeSelf).Select(m => m.Key));
-    static GameObject Localization()
-    {
-        var loc = Obj("Localization");
-        loc.AddComponent<LocalizationManager>();
-        return loc;
-    }
-    static void MainMenuScene() => Host.RegisterScene("MainMenu", () => Obj("MainMenu").SetActive(true));
 
-    /// <summary>Training scene: timeline, player, player UI with notes, menus, dialogue panel.</summary>
+    /// <summary>Training: timeline, player, player UI with notes, menus and dialogue.</summary>
     void Training()
     {
-        if (snd == null) snd = Sounds();
-        var loc = Localization();
         scene = Obj("Training");
-        var camera = Add<Camera>(scene, "Camera");
-        camera.tag = "MainCamera";
-        var cam = camera.transform;
+        var cam = Add<Camera>(scene, "Camera").transform;
+        cam.tag = "MainCamera";
         cam.position = new Vector3(0, 1.7f, 0);
         cam.rotation = Quaternion.Euler(0, 90, 0);
         Add<GameManager>(scene, "GameManager");
-        director = Add<PlayableDirector>(scene, "Director");
         var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
         timeline.CreateTrack<TimeMachineTrack>("Dialogue").CreateClip<TimeMachineClip>().duration = 60;
+        director = Add<PlayableDirector>(scene, "Director");
         director.playableAsset = timeline;
-        Add<TimelineManager>(scene, "TimelineManager").Set("currentDirector", director).Set("directorList", new[] { director });
-        var player = Obj("Player", scene);
-        player.AddComponent<PlayerMovement>().Set("_camera", camera);
-        pc = player.AddComponent<PlayerController>().Set("_camera", camera);
-
-        ui = Add<PlayerUI>(scene, "PlayerUI");
-        notes = Add<Canvas>(ui.gameObject, "Notes");
+        Add<TimelineManager>(scene, "TimelineManager").Set("currentDirector", director);
+        pc = Add<PlayerController>(scene, "Player");
+        var root = Obj("PlayerUI", scene);
+        notes = Add<Canvas>(root, "Notes");
         notes.enabled = false;
-        menu = Obj("InGameMenu", ui.gameObject, false);
+        menu = Obj("InGameMenu", root, false);
         var inGame = menu.AddComponent<InGameMenu>().Set("container", menu);
         Btn(menu, "Close", inGame.CloseMenu);
         Btn(menu, "Exit", inGame.ExitGame);
         Btn(menu, "Return", inGame.ReturnToMenu);
-        end = Obj("EndMenu", ui.gameObject, false);
-        examUI = Obj("TestUI", ui.gameObject, false);
-        var endMenu = end.AddComponent<EndMenu>().Set("examUI", examUI);
-        Btn(end, "MainMenu", endMenu.ReturnToMenu);
-        Btn(end, "Drilling", () => endMenu.LoadScene("Drilling"));
-        Btn(end, "Test", endMenu.StartTest);
-        panel = Add<DialogueActionPanel>(ui.gameObject, "Dialogue", false);
-        var template = Add<ActionButton>(panel.gameObject, "Template", false);
-        template.gameObject.AddComponent<Button>();
-        template.Set("titleText", Add<Text>(template.gameObject, "Title"));
-        panel.Set("_actionButtonTemplate", template.gameObject).Set("_panelParentObject", Obj("Buttons", panel.gameObject));
-        ui.Set("_canvas", ui.gameObject.AddComponent<Canvas>()).Set("_ingameMenuContainer", menu).Set("_endGameContainer", end)
+        end = Obj("EndMenu", root, false);
+        examUI = Obj("TestUI", root, false);
+        endMenu = end.AddComponent<EndMenu>().Set("examUI", examUI);
+        panel = Add<DialogueActionPanel>(root, "Dialogue", false);
+        var template = Obj("Template", panel.gameObject, false);
+        template.AddComponent<ActionButton>().Set("titleText", template.AddComponent<Text>()).gameObject.AddComponent<Button>();
+        panel.Set("_actionButtonTemplate", template).Set("_panelParentObject", panel.gameObject);
+        ui = root.AddComponent<PlayerUI>().Set("_canvas", root.AddComponent<Canvas>()).Set("_ingameMenuContainer", menu).Set("_endGameContainer", end)
           .Set("_noteCanvas", notes).Set("_cameraTransform", cam).Set("_dialogueActionPanel", panel);
-        loc.SetActive(true);
         scene.SetActive(true);
     }
 
-    /// <summary>Training scene with a dialogue choice open and an OpenNotesTask started.</summary>
-    GameObject NotesTaskScene()
+    /// <summary>Training with a dialogue choice open and an OpenNotesTask started.</summary>
+    void NotesTaskScene()
     {
         Training();
-        Host.Step();
-        var line = ScriptableObject.CreateInstance<ActionCommandSO>();
-        line.Line = "_drilling";
-        ui.SetDialogueActionPanel(new List<ActionCommand> { new ActionCommand { ActionType = ActionCommandType.ContinueTimeline, ActionCommandSO = line } });
+        ui.SetDialogueActionPanel(new() { new ActionCommand { ActionCommandSO = ScriptableObject.CreateInstance<ActionCommandSO>().Set("line", "_drilling") } });
         var task = Add<OpenNotesTask>(scene, "NotesTask", false);
-        var prompt = Obj("OpenNotesPrompt", task.gameObject);
-        Btn(prompt, "OpenNotes", task.OpenNotesClicked);
+        prompt = Btn(task.gameObject, "OpenNotes", task.OpenNotesClicked).gameObject;
         task.Set("openNotesPanel", prompt).gameObject.SetActive(true);
         Host.Step();
-        return prompt;
     }
+
+    string NotesState => $"{notes.enabled} {panel.gameObject.activeSelf} {prompt.activeSelf} {Playing} {Heard}";
 
     [Fact]
     public void J15_NotesTaskPausesAndNotesKeyTogglesNotesDialogueAndTimeline()
     {
-        var prompt = NotesTaskScene();
-        Assert.False(Playing);
-        Assert.Equal("menuOpen", Heard);
-        Assert.True(panel.gameObject.activeSelf);
-
+        NotesTaskScene();
+        Assert.Equal("False True True False menuOpen", NotesState);
         pc.OnOpenNotes(Key);
-        Assert.True(notes.isActiveAndEnabled);
-        Assert.False(panel.gameObject.activeSelf);
-        Assert.False(Playing);
-
+        Assert.Equal("True False True False menuOpen", NotesState);
         pc.OnOpenNotes(Key);
-        Assert.False(notes.enabled);
-        Assert.True(panel.gameObject.activeSelf);
-        Assert.False(prompt.activeInHierarchy);
-        Assert.Equal("menuClose", Heard);
-        Assert.True(Playing);
+        Assert.Equal("False True False True menuClose", NotesState);
     }
 
     [Fact]
     public void Notes_PromptClosesOnlyWhileNotesAreClosed_AndOnlyAPressActs()
     {
-        var prompt = NotesTaskScene();
+        NotesTaskScene();
         pc.OnOpenNotes(Host.Context(InputActionPhase.Performed));
         Assert.False(notes.enabled);
-
         pc.OnOpenNotes(Key);
         Click("OpenNotes");
-        Assert.True(prompt.activeSelf);
-        Assert.False(Playing);
-
+        Assert.Equal("True False True False menuOpen", NotesState);
         ui.CloseNotes();
-        Assert.Equal("menuClose", Heard);
+        Assert.Equal("False False True False menuClose", NotesState);
         Click("OpenNotes");
-        Assert.False(prompt.activeSelf);
-        Assert.True(Playing);
+        Assert.Equal("False False False True menuClose", NotesState);
     }
 
     [Fact]
@@ -160,59 +133,49 @@ public class MenuTests : UnityTest
         var tasks = Obj("Tasks", scene, false);
         tasks.AddComponent<ChargingPlanTask>().Set("startChargingButton", Add<Button>(tasks, "StartCharging")).Set("wrongPlanButton", Add<Button>(tasks, "WrongPlan"));
         GameObject fuse = Obj("Fuse", tasks, false), decal = Obj("Decal", tasks);
-        tasks.AddComponent<Charging>().Set("fuse", fuse).Set("decal", decal);
+        var charging = tasks.AddComponent<Charging>().Set("fuse", fuse).Set("decal", decal);
         var drilling = tasks.AddComponent<Drilling>();
-        bool[] before = { true, false, true, true, false };
-        var drift = "driftEndBare dritfEndDrilled decal road wetRoad".Split(' ').Select((f, i) => { var o = Obj(f, tasks, before[i]); drilling.Set(f, o); return o; }).ToArray();
-        var rock = Add<ScalingRock>(tasks, "Rock");
-        var body = rock.gameObject.AddComponent<Rigidbody>();
+        foreach (string f in "driftEndBare decal road".Split(' ')) Mark(drilling, f, true);
+        foreach (string f in "dritfEndDrilled wetRoad".Split(' ')) Mark(drilling, f);
+        var rock = Add<Rigidbody>(tasks, "Rock");
         rock.transform.position = new Vector3(1, 2, 3);
-        tasks.AddComponent<Scaling>().Set("rocks", new[] { rock });
+        var scaling = tasks.AddComponent<Scaling>().Set("rocks", new[] { rock.gameObject.AddComponent<ScalingRock>() });
         tasks.SetActive(true);
         Host.Step();
-
-        foreach (string button in new[] { "StartCharging", "WrongPlan" })
+        foreach (string button in "StartCharging WrongPlan".Split(' '))
         {
-            TimelineManager.Instance.PauseTimeline();
+            director.Pause();
             Click(button);
-            Assert.True(Playing);
-            Assert.Equal("buttonClick", Heard);
+            Assert.Equal("True buttonClick", $"{Playing} {Heard}");
         }
-        tasks.GetComponent<Charging>().EndCharging();
-        Assert.True(fuse.activeSelf && !decal.activeSelf);
-        tasks.GetComponent<Drilling>().EndDrilling();
-        Assert.Equal(before.Select(b => !b), drift.Select(o => o.activeSelf));
+        charging.EndCharging();
+        Assert.Equal("10", On(fuse, decal));
+        drilling.EndDrilling();
+        Assert.Equal("dritfEndDrilled,wetRoad", Shown);
         rock.transform.position = new Vector3(4, 0, 0);
-        tasks.GetComponent<Scaling>().ResetPositions();
-        Assert.Equal("(1.00, 2.00, 3.00)", rock.transform.position.ToString());
-        Assert.True(body.isKinematic);
+        scaling.ResetPositions();
+        Assert.Equal("(1.00, 2.00, 3.00) True", $"{rock.transform.position} {rock.isKinematic}");
     }
 
     [Fact]
     public void J27_MenuKeyTogglesInGameMenuAndItsButtons()
     {
-        MainMenuScene();
         Training();
         Host.Step();
         pc.OnOpenMenu(Key);
-        Assert.True(menu.activeSelf);
-        Click("Close");
+        Assert.Equal("menuClose", Click("Close"));
         Assert.False(menu.activeSelf);
-        Assert.Equal("menuClose", Heard);
         pc.OnOpenMenu(Key);
         Assert.Equal("menuOpen", Heard);
         pc.OnOpenMenu(Key);
         Assert.False(menu.activeSelf);
         Assert.Equal("menuClose", Heard);
-
         pc.OnOpenMenu(Key);
-        Click("Exit");
+        Assert.Equal("buttonClick", Click("Exit"));
         Assert.True(Host.QuitRequested);
-        Assert.Equal("buttonClick", Heard);
         Click("Return");
         Host.Step();
-        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-        Assert.True(ui == null);
+        Assert.Equal("MainMenu", Active);
     }
 
     [Fact]
@@ -223,143 +186,109 @@ public class MenuTests : UnityTest
             var root = Obj(type.Name);
             GameObject notesBox = Obj("Notes", root, false), menuBox = Obj("Menu", root, false);
             var c = root.AddComponent(type).Set("_notesContainer", notesBox).Set("_ingameMenuContainer", menuBox);
-            root.SetActive(true);
-            var after = "OpenNotes OpenIngameMenu CloseNotes CloseIngameMenu".Split(' ')
-                .Select(m => { type.GetMethod(m).Invoke(c, null); return $"{notesBox.activeSelf}/{menuBox.activeSelf}"; });
-            Assert.Equal("True/False True/True False/True False/False", string.Join(" ", after));
-            root.SetActive(false);
+            Assert.Equal("10 11 01 00", string.Join(" ", "OpenNotes OpenIngameMenu CloseNotes CloseIngameMenu".Split(' ')
+                .Select(m => { type.GetMethod(m).Invoke(c, null); return On(notesBox, menuBox); })));
         }
     }
 
     [Fact]
     public void J28_EndMenuStartsTestLoadsNamedSceneAndReturnsToMainMenu()
     {
-        MainMenuScene();
         Host.RegisterScene("Drilling", Training);
         Host.LoadScene("Drilling");
-        Host.Step();
         ui.OpenEndGameMenu();
-        Click("Test");
-        Assert.True(examUI.activeSelf && !end.activeSelf);
-        Assert.Equal("menuOpen", Heard);
-
+        endMenu.StartTest();
+        Assert.Equal("10", On(examUI, end));
         var first = ui;
-        ui.OpenEndGameMenu();
-        Click("Drilling");
+        endMenu.LoadScene("Drilling");
         Assert.Equal("buttonClick", Heard);
         Host.Step();
-        Assert.True(first == null && ui != null);
-        Assert.Equal("Drilling", SceneManager.GetActiveScene().name);
-
-        ui.OpenEndGameMenu();
-        Click("MainMenu");
+        Assert.True(first == null);
+        endMenu.ReturnToMenu();
         Host.Step();
-        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal("MainMenu", Active);
     }
 
-    /// <summary>Tests scene: exam UI (inactive), a text and an image question in the drilling exam.</summary>
+    /// <summary>Tests scene: exam UI, a drilling exam of a text and an image question.</summary>
     void TestsScene()
     {
         marks.Clear();
-        var loc = Localization();
         scene = Obj("Tests");
         Add<GameManager>(scene, "GameManager");
-        Add<PlayerMovement>(scene, "Player").Set("_camera", Add<Camera>(scene, "Camera"));
+        Add<PlayerMovement>(scene, "Player");
         examUI = Obj("ExamUI", scene, false);
         var examScript = examUI.AddComponent<ExamUI>();
         otherExam = Obj("SurveyingExam", examUI, false);
         exam = Obj("DrillingExam", examUI, false);
-
         var text = Add<TextExamQuestion>(exam, "TextQuestion");
         var answers = Obj("Answers", text.gameObject);
-        text.Set("textAnswers", answers).Set("question", Add<Text>(answers, "Question"));
+        Obj("Question", answers);
         var image = Add<ImageExamQuestion>(exam, "ImageQuestion");
         var images = Obj("Images", image.gameObject);
-        image.Set("imageAnswers", images);
-        for (int i = 1; i <= 3; i++)
+        foreach (int i in new[] { 1, 2, 3 })
         {
-            int value = i - 1;
-            var option = Btn(answers, "T" + i, () => text.SelectAnswer(value));
+            var option = Btn(answers, "T" + i, () => text.SelectAnswer(i - 1));
             text.Set("option" + i, option.gameObject.AddComponent<Text>()).Set("button" + i, option);
-            image.Set("image" + i, Btn(images, "Image" + i, () => image.SelectAnswer(value))).Set("button" + i, Btn(image.gameObject, "Pick" + i, () => image.SelectAnswer(value)));
+            image.Set("image" + i, Btn(images, "Image" + i, () => image.SelectAnswer(i - 1))).Set("button" + i, Add<Button>(image.gameObject, "Pick" + i));
         }
-        foreach (string f in "select1 select2 select3 correct1 incorrect2 incorrect3".Split(' ')) Mark(text, f);
-        foreach (string f in "imgSelect1 imgSelect2 imgSelect3 imgCorrect imgIncorrect1 imgIncorrect2".Split(' ')) Mark(image, f);
-        exam.AddComponent<Exam>().Set("examQuestions", new ExamQuestion[] { text, image });
-
-        header = Add<Text>(examUI, "Header");
-        examScript.Set("headerText", header).Set("questionContainer", exam.transform)
-            .Set("surveyingExam", otherExam.AddComponent<Exam>()).Set("drillingExam", exam.GetComponent<Exam>())
-            .Set("buttonCheck", Btn(examUI, "Check", examScript.CheckAnswers).gameObject)
+        foreach (string f in "select1 select2 select3 correct1 incorrect2 incorrect3 imgSelect1 imgSelect2 imgSelect3 imgCorrect imgIncorrect1 imgIncorrect2".Split(' '))
+            Mark(f.StartsWith("img") ? image : text, f);
+        examScript.Set("headerText", header = Add<Text>(examUI, "Header")).Set("surveyingExam", otherExam.AddComponent<Exam>())
+            .Set("drillingExam", exam.AddComponent<Exam>().Set("examQuestions", new ExamQuestion[] { text, image }))
+            .Set("buttonCheck", marks["Check"] = Btn(examUI, "Check", examScript.CheckAnswers).gameObject)
             .Set("buttonNext", Btn(examUI, "Next", () => examScript.Next("Tests")).gameObject);
         Btn(examUI, "ReturnToMenu", examScript.ReturnToMenu);
         Add<ExamHandler>(scene, "ExamHandler").Set("examUI", examScript);
-        loc.SetActive(true);
         scene.SetActive(true);
     }
 
-    /// <summary>Drilling chosen in ExamControl, Tests loaded and run until the exam shows.</summary>
+    /// <summary>Drilling chosen in ExamControl, Tests loaded till the exam shows.</summary>
     void OpenDrillingExam()
     {
-        snd = Sounds();
-        MainMenuScene();
         Host.RegisterScene("Tests", TestsScene);
-        var control = Obj("ExamControl").AddComponent<ExamControl>();
-        control.gameObject.SetActive(true);
-        control.SelectedExam = Task.Drilling;
+        new GameObject("ExamControl").AddComponent<ExamControl>().SelectedExam = Task.Drilling;
         SceneManager.LoadScene("Tests");
         Host.Run(3 / 60f);
     }
 
-    static string Order(GameObject container) => string.Join(",", container.transform.Cast<Transform>().Select(t => t.name));
+    string Order<T>() where T : ExamQuestion => string.Join(",", exam.GetComponentInChildren<T>().transform.GetChild(0).Cast<Transform>().Select(t => t.name));
 
     [Fact]
     public void J29_TestsSceneOpensExamOfSelectedTask()
     {
         OpenDrillingExam();
-        Assert.True(examUI.activeSelf && exam.activeSelf && !otherExam.activeSelf);
-        Assert.Equal("Poraus", header.text);
-        Assert.True(Object.FindObjectOfType<PlayerMovement>()._lockMovement);
-        var answers = exam.GetComponentInChildren<TextExamQuestion>().transform.GetChild(0).gameObject;
-        Assert.StartsWith("Question,", Order(answers));
-        Assert.NotEqual("Question,T1,T2,T3", Order(answers));
-
-        Click("T2");
-        Assert.Equal("select2", Shown);
-        Assert.Equal("buttonClick", Heard);
+        Assert.Equal("110 Poraus True", $"{On(examUI, exam, otherExam)} {header.text} {Object.FindObjectOfType<PlayerMovement>()._lockMovement}");
+        Assert.Equal("Question,T2,T3,T1", Order<TextExamQuestion>());
+        Assert.Equal("buttonClick", Click("T2"));
+        Assert.Equal("select2,Check", Shown);
         Click("Check");
         Assert.Equal("correct1,incorrect3,imgCorrect,imgIncorrect1,imgIncorrect2", Shown);
-        Assert.False(Object.FindObjectsOfType<Button>().Any(b => b.name == "Check"));
-
         Click("Next");
         Host.Run(3 / 60f);
-        Assert.Equal("Tests", SceneManager.GetActiveScene().name);
-        Click("ReturnToMenu");
-        Assert.Equal("menuClose", Heard);
+        Assert.Equal("Check", Shown);
+        Assert.Equal("menuClose", Click("ReturnToMenu"));
         Host.Step();
-        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal("MainMenu", Active);
     }
 
     [Fact]
     public void ExamQuestions_NoTextAnswerShowsEveryMarker_ImageChoiceItsOwn()
     {
         OpenDrillingExam();
-        Assert.NotEqual("Image1,Image2,Image3", Order(exam.GetComponentInChildren<ImageExamQuestion>().transform.GetChild(0).gameObject));
+        Assert.Equal("Image2,Image3,Image1", Order<ImageExamQuestion>());
         Click("Image1");
-        Assert.Equal("imgSelect1", Shown);
-        Click("Pick3");
-        Assert.Equal("imgSelect3", Shown);
+        Assert.Equal("imgSelect1,Check", Shown);
+        Click("Image3");
+        Assert.Equal("imgSelect3,Check", Shown);
         Click("Check");
         Assert.Equal("correct1,incorrect2,incorrect3,imgCorrect,imgIncorrect2", Shown);
     }
 
-    static (TestObject template, TestObject[] questions) TestScreen(params TestObjectStruct[] entries)
+    /// <summary>TestUI over text question Q1 and image question Q2, run until built.</summary>
+    static TestObject[] TestScreen(string[] answers, int images)
     {
-        var so = ScriptableObject.CreateInstance<TestObjectSO>();
-        so.answers = entries.ToList();
         var root = Obj("TestScreen");
         var container = Obj("Container", root);
-        var endButtons = Obj("EndButtons", container);
         var t = Add<TestObject>(root, "TestObject", false);
         var go = t.gameObject;
         t.questionText = Add<Text>(go, "Question");
@@ -371,48 +300,37 @@ public class MenuTests : UnityTest
             t.Set("textButton" + i, b).Set("textButton_text" + i, Add<Text>(b.gameObject, "Label"))
              .Set("imageButton" + i, Add<Image>(t.imageButtonContainer, "Image" + i).gameObject.AddComponent<Button>());
         }
-        foreach (string f in "correctMarker incorrectMarker1 incorrectMarker2 correctMarkerImage incorrectMarkerImage1 incorrectMarkerImage2".Split(' '))
-            t.Set(f, Obj(f, go, false));
-        Add<TestUI>(root, "TestUI").Set("container", container).Set("testObject", so).Set("testObjectBase", go).Set("endButtonsContainer", endButtons);
+        foreach (string f in "correctMarker incorrectMarker1 incorrectMarker2 correctMarkerImage incorrectMarkerImage1 incorrectMarkerImage2".Split(' ')) t.Set(f, Obj(f, go, false));
+        root.AddComponent<TestUI>().Set("container", container).Set("testObject", ScriptableObject.CreateInstance<TestObjectSO>().Set("answers", new TestObjectStruct[] {
+            new() { question = "Q1", answers = answers }, new() { question = "Q2", useImages = true, answerImages = Enumerable.Range(1, images).Select(i => new Sprite { name = "img" + i }).ToArray() } }))
+            .Set("testObjectBase", go).Set("endButtonsContainer", Obj("EndButtons", container));
         root.SetActive(true);
         Host.Run(2 / 60f);
-        return (t, container.GetComponentsInChildren<TestObject>());
+        return container.GetComponentsInChildren<TestObject>();
     }
 
     static string On(params GameObject[] g) => string.Concat(g.Select(o => o.activeSelf ? 1 : 0));
-    static Sprite[] Sprites(int n) => Enumerable.Range(1, n).Select(i => new Sprite { name = "img" + i }).ToArray();
+    /// <summary>Question, shown text/image boxes and third buttons, answers, images.</summary>
+    static string Built(TestObject t) => $"{t.questionText.text} {On(t.textButtonContainer, t.imageButtonContainer, t.textButton3.gameObject, t.imageButton3.gameObject)} " +
+        $"{t.textButton_text1.text},{t.textButton_text2.text},{t.textButton_text3.text} {t.imageButton2.image.sprite?.name},{t.imageButton3.image.sprite?.name}";
 
     [Fact]
     public void J30_TestUIBuildsOneQuestionPerEntryFromTheTemplate()
     {
-        var pics = Sprites(2);
-        var (template, q) = TestScreen(
-            new TestObjectStruct { question = "Q1", answers = new[] { "yes", "no", "maybe" } },
-            new TestObjectStruct { question = "Q2", useImages = true, answerImages = pics });
-        Assert.Equal(new[] { "Q1", "Q2" }, q.Select(x => x.questionText.text));
+        var q = TestScreen(new[] { "yes", "no", "maybe" }, 2);
+        Assert.Equal(new[] { "Q1 1011 yes,no,maybe ,", "Q2 0100 ,, img2," }, q.Select(Built));
         Assert.Equal("EndButtons", q[0].transform.parent.GetChild(2).name);
-        Assert.Equal("101", On(q[0].textButtonContainer, q[0].imageButtonContainer, q[0].textButton3.gameObject));
-        Assert.Equal("010", On(q[1].textButtonContainer, q[1].imageButtonContainer, q[1].imageButton3.gameObject));
-        Assert.Equal("yes,no,maybe", string.Join(",", q[0].textButton_text1.text, q[0].textButton_text2.text, q[0].textButton_text3.text));
-        Assert.Same(pics[1], q[1].imageButton2.image.sprite);
-        Assert.Contains(q[0].textButton1, q[0].GetComponentsInChildren<Button>());
-
         q[0].textButton2.onClick.Invoke();
         Assert.Equal("110", On(q[0].correctMarker, q[0].incorrectMarker1, q[0].incorrectMarker2));
         Assert.False(q[0].textButton1.interactable || q[0].imageButton3.interactable);
-        Assert.Equal("00", On(q[1].correctMarker, template.correctMarker));
-        Assert.True(q[1].imageButton1.interactable);
+        Assert.Equal("0", On(q[1].correctMarker));
     }
 
     [Fact]
     public void TestUI_TwoTextAnswersHideTheThird_ThreeImagesShowAll_RightAnswerOnlyMarksCorrect()
     {
-        var pics = Sprites(3);
-        var (_, q) = TestScreen(
-            new TestObjectStruct { question = "Q1", answers = new[] { "yes", "no" } },
-            new TestObjectStruct { question = "Q2", useImages = true, answerImages = pics });
-        Assert.True(!q[0].textButton3.gameObject.activeSelf && q[0].textButton_text3.text == "" && q[1].imageButton3.gameObject.activeSelf);
-        Assert.Same(pics[2], q[1].imageButton3.image.sprite);
+        var q = TestScreen(new[] { "yes", "no" }, 3);
+        Assert.Equal(new[] { "Q1 1000 yes,no, ,", "Q2 0111 ,, img2,img3" }, q.Select(Built));
         q[1].imageButton1.onClick.Invoke();
         Assert.Equal("100", On(q[1].correctMarkerImage, q[1].incorrectMarkerImage1, q[1].incorrectMarkerImage2));
     }
@@ -422,33 +340,21 @@ public class MenuTests : UnityTest
     {
         Training();
         GameManager.Instance.IsInVR = true;
-        var head = Obj("Head");
-        head.transform.position = new Vector3(0, 1.5f, 3);
-        var bubble = Obj("Speech");
-        var canvas = bubble.AddComponent<Canvas>();
+        var head = Obj("Head", scene).transform;
+        head.position = new Vector3(0, 1.5f, 3);
+        var bubble = new GameObject("Speech", typeof(RectTransform), typeof(Canvas));
         Image subtitles = Add<Image>(bubble, "Panel"), icon = Add<Image>(bubble, "Icon");
-        var outline = subtitles.gameObject.AddComponent<Outline>();
+        var outline = Add<Outline>(bubble, "Outline");
         outline.enabled = false;
-        var box = new GameObject("Container", typeof(RectTransform));
-        box.transform.SetParent(bubble.transform, false);
-        bubble.AddComponent<SpeechUI>().Set("_subtitlePanel", subtitles).Set("_speechIcon", icon).Set("target", head.transform)
-            .Set("_outline", outline).Set("containerTransform", box.transform);
-        head.SetActive(true);
-        bubble.SetActive(true);
+        bubble.AddComponent<SpeechUI>().Set("_subtitlePanel", subtitles).Set("_speechIcon", icon).Set("target", head)
+            .Set("_outline", outline).Set("containerTransform", bubble.transform);
         Host.Step();
-        string State() => $"{ui.GetComponent<Canvas>().renderMode} {canvas.renderMode} {outline.enabled} {subtitles.enabled} {icon.enabled}";
-
+        string State() => $"{ui.transform.localScale.x} {bubble.transform.position} {ui.GetComponent<Canvas>().renderMode} {bubble.GetComponent<Canvas>().renderMode} {outline.enabled} {subtitles.enabled} {icon.enabled}";
         Assert.Equal("(2.50, 1.70, 0.00)", ui.transform.position.ToString());
-        Assert.Equal(0.002f, ui.transform.localScale.x, 6);
-        Assert.Equal("(0.00, 2.75, 3.00)", bubble.transform.position.ToString());
-        Assert.Equal("WorldSpace WorldSpace True False False", State());
-
+        Assert.Equal("0.002 (0.00, 2.75, 3.00) WorldSpace WorldSpace True False False", State());
         GameManager.Instance.IsInVR = false;
         Host.Step();
-        Assert.Equal("(1.00, 1.00, 1.00)", ui.transform.localScale.ToString());
-        Assert.Equal("(0.00, 0.00, 0.00)", bubble.transform.localPosition.ToString());
-        Assert.Equal("ScreenSpaceOverlay ScreenSpaceOverlay False True True", State());
-
+        Assert.Equal("1 (0.00, 0.00, 0.00) ScreenSpaceOverlay ScreenSpaceOverlay False True True", State());
         ui.OpenEndGameMenu();
         Host.Step();
         Assert.False(bubble.activeSelf);

@@ -1,13 +1,11 @@
-// J20–J25, J31, J32, J34: pointing and clicking, mouse look, click task, teleport points, radio,
-// sign task, guide and workers, VR, visual helpers. Input arrives as the game receives it:
-// PlayerController callbacks, DriftingController's actions, rays on the InteractableObjects layer.
+// J20–J25, J31, J32, J34: pointing and clicking, mouse look, click task, teleport points, radio, sign task, guide and
+// workers, VR, visual helpers. Input arrives as the game gets it: PlayerController calls, DriftingController actions.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Obdeto;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Events;
 using UnityEngine.InputSystem;
 using UnityEngine.Playables;
 using UnityEngine.Rendering.HighDefinition;
@@ -19,131 +17,118 @@ using Xunit;
 
 public class PlayerTests : UnityTest
 {
-    class Level
-    {
-        public GameObject Root, Sfx, Menu; public GameObject[] Points; public UISoundManager Sounds; public PlayerUI UI;
-        public PlayableDirector Director; public TimelineManager Timeline; public Image Fade; public Camera Camera;
-        public PlayerMovement Movement; public PlayerController Controller; public VRMovement Rig; public VRController Hand;
-        public Material FadeMaterial = new Material();
-        public readonly InputAction Position = new InputAction(), Rotation = new InputAction(), Trigger = new InputAction(),
-            MenuButton = new InputAction(), Grip = new InputAction(), IngameMenu = new InputAction();
-        public bool Playing => Director.state == PlayState.Playing;
-        public string Common => Source(Sounds, "commonUISource").clip?.name;
-        public string Answer => Source(Sounds, "answerSource").clip?.name;
-    }
+    GameObject Root, Sfx, Menu; GameObject[] Points; UISoundManager SoundManager; Canvas Notes; PlayableDirector Director;
+    TimelineManager Timeline; Image Fade; Camera Camera; PlayerMovement Movement; PlayerController Controller; VRMovement Rig; VRController Hand;
+    Material FadeMaterial = new();
+    InputAction Position = new(), Trigger = new(), MenuButton = new(), Grip = new(), IngameMenu = new();
+    bool Playing => Director.state == PlayState.Playing;
+    string Common => Source(SoundManager, "commonUISource").clip?.name;
+    string Answer => Source(SoundManager, "answerSource").clip?.name;
 
-    /// <summary>A training scene as loaded: managers, a playing timeline, teleport points, both
-    /// players (SelectPlayerType keeps one), the player UI; then half a second of frames.</summary>
-    Level Training(bool headset, Action<Level> build = null)
+    /// <summary>A training scene, inactive until Load: managers, a playing timeline, teleport points,
+    /// both players (SelectPlayerType keeps one), the player UI.</summary>
+    void Training(bool headset = false)
     {
         Host.SetHeadset(headset);
-        var s = new Level { Sounds = Sounds() };
-        Source(s.Sounds, "highlightSource").clip = Clip("highlight");
-        GameObject root = s.Root = Obj("Training");
-        Obj("GameManager", root).AddComponent<GameManager>();
-        Obj("Interaction", root).AddComponent<InteractionManager>();
+        Source(SoundManager = Sounds(), "highlightSource").clip = Clip("highlight");
+        Root = Obj("Training");
+        Add<GameManager>(Root, "GameManager");
+        Add<InteractionManager>(Root, "Interaction");
         var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
         timeline.CreateTrack<MarkerTrack>("Markers").CreateMarker<TimeMachineMarker>(600);
-        s.Director = Obj("Director", root).AddComponent<PlayableDirector>();
-        s.Director.playableAsset = timeline;
-        s.Points = new[] { Obj("Point0", root, false), Obj("Point1", root, false) };
-        s.Timeline = Obj("Timeline", root).AddComponent<TimelineManager>().Set("currentDirector", s.Director).Set("directorList", new[] { s.Director })
-            .Set("teleportManager", Obj("Teleports", root).AddComponent<TeleportManager>().Set("teleportList", s.Points));
-        var fade = Obj("Fade", root);
-        s.Fade = fade.AddComponent<Image>();
-        fade.AddComponent<ScreenFade2D>();
+        (Director = Add<PlayableDirector>(Root, "Director")).playableAsset = timeline;
+        Points = new[] { Obj("Point0", Root, false), Obj("Point1", Root, false) };
+        Timeline = Add<TimelineManager>(Root, "Timeline").Set("currentDirector", Director)
+            .Set("teleportManager", Add<TeleportManager>(Root, "Teleports").Set("teleportList", Points));
+        (Fade = Add<Image>(Root, "Fade")).gameObject.AddComponent<ScreenFade2D>();
 
-        var flat = Obj("PlayerFlat", root);
-        s.Camera = Obj("Camera", flat).AddComponent<Camera>();
-        s.Camera.tag = "MainCamera";
-        s.Movement = flat.AddComponent<PlayerMovement>().Set("_camera", s.Camera);
-        s.Controller = flat.AddComponent<PlayerController>().Set("_camera", s.Camera);
+        var flat = Obj("PlayerFlat", Root);
+        (Camera = Add<Camera>(flat, "Camera")).tag = "MainCamera";
+        Movement = flat.AddComponent<PlayerMovement>().Set("_camera", Camera);
+        Controller = flat.AddComponent<PlayerController>().Set("_camera", Camera);
 
-        var rig = Obj("PlayerVR", root);
-        s.Rig = rig.AddComponent<VRMovement>();
+        var rig = Obj("PlayerVR", Root);
+        Rig = rig.AddComponent<VRMovement>();
         var head = Obj("Head", rig);
-        head.tag = "MainCamera";
-        head.AddComponent<VRScreenFade>().Set("_camera", head.AddComponent<Camera>()).Set("_fadeMaterial", s.FadeMaterial);
-        var hand = Obj("RightHand Controller", rig);
-        var drift = hand.AddComponent<DriftingController>();
-        foreach (var (field, action) in new[] { ("positionAction", s.Position), ("rotationAction", s.Rotation), ("triggerAction", s.Trigger),
-                     ("menuAction", s.MenuButton), ("gripButtonAction", s.Grip), ("ingameMenuAction", s.IngameMenu) })
+        head.AddComponent<VRScreenFade>().Set("_camera", head.AddComponent<Camera>()).Set("_fadeMaterial", FadeMaterial);
+        var drift = Add<DriftingController>(rig, "RightHand Controller");
+        foreach (var (field, action) in new[] { ("positionAction", Position), ("rotationAction", new InputAction()), ("triggerAction", Trigger),
+                     ("menuAction", MenuButton), ("gripButtonAction", Grip), ("ingameMenuAction", IngameMenu) })
             drift.Set(field, new InputActionProperty(action));
-        s.Hand = hand.AddComponent<VRController>();
-        s.Hand.inputSource = XRNode.RightHand;
-        s.Sfx = Obj("PlayerSounds", root);
-        Obj("Select", root).AddComponent<SelectPlayerType>().Set("_playerFlat", flat).Set("_playerVR", rig).Set("_playerSounds", s.Sfx);
+        (Hand = drift.gameObject.AddComponent<VRController>()).inputSource = XRNode.RightHand;
+        Add<SelectPlayerType>(Root, "Select").Set("_playerFlat", flat).Set("_playerVR", rig).Set("_playerSounds", Sfx = Obj("PlayerSounds", Root));
 
-        var ui = Obj("PlayerUI", root);
-        var notes = Obj("Notes", ui).AddComponent<Canvas>();
-        notes.enabled = false;
-        s.UI = ui.AddComponent<PlayerUI>().Set("_canvas", ui.AddComponent<Canvas>()).Set("_noteCanvas", notes)
-            .Set("_cameraTransform", headset ? head.transform : s.Camera.transform).Set("_ingameMenuContainer", s.Menu = Obj("Menu", ui, false))
-            .Set("_dialogueActionPanel", Obj("Dialogue", ui, false).AddComponent<DialogueActionPanel>());
-        build?.Invoke(s);
-        root.SetActive(true);
-        Host.Run(0.5f);
-        return s;
+        var ui = Obj("PlayerUI", Root);
+        (Notes = Add<Canvas>(ui, "Notes")).enabled = false;
+        ui.AddComponent<PlayerUI>().Set("_canvas", ui.AddComponent<Canvas>()).Set("_noteCanvas", Notes).Set("_cameraTransform", Camera.transform)
+            .Set("_ingameMenuContainer", Menu = Obj("Menu", ui, false)).Set("_dialogueActionPanel", Add<DialogueActionPanel>(ui, "Dialogue", false));
     }
+
+    /// <summary>Activates the scene and runs half a second of frames.</summary>
+    void Load(bool paused = false)
+    {
+        Root.SetActive(true);
+        Host.Run(0.5f);
+        if (paused) Timeline.PauseTimeline();
+    }
+
+    static T Add<T>(GameObject parent, string name, bool active = true) where T : Component => Obj(name, parent, active).AddComponent<T>();
 
     static GameObject Box(GameObject parent, string name, Vector3 position, int layer = 7)
     {
-        var go = Obj(name, parent);
-        go.transform.localPosition = position;
+        var go = At(parent, name, position).gameObject;
         go.layer = layer;
         go.AddComponent<BoxCollider>();
         return go;
     }
 
-    static Transform At(GameObject parent, string name, Vector3 position, Quaternion rotation = default)
+    static Transform At(GameObject parent, string name, Vector3 position, Quaternion? rotation = null)
     {
         var t = Obj(name, parent).transform;
         t.position = position;
-        t.rotation = rotation == default ? Quaternion.identity : rotation;
+        t.rotation = rotation ?? Quaternion.identity;
         return t;
     }
 
     static InteractableObject AddInteraction(GameObject go, Action onInteract)
     {
         var io = go.AddComponent<InteractableObject>();
-        io.InteractionEvents = new UnityEvent();
-        io.InteractionEvents.AddListener(() => onInteract());
+        (io.InteractionEvents = new()).AddListener(() => onInteract?.Invoke());
         return io;
     }
 
     /// <summary>An interactable box with a highlight outline child.</summary>
-    static InteractableObject Interactable(GameObject parent, string name, Vector3 position, Action onInteract, int layer = 7)
+    InteractableObject Interactable(string name, Vector3 position, Action onInteract = null, int layer = 7)
     {
-        var go = Box(parent, name, position, layer);
-        Obj("Outline", go).AddComponent<MeshRenderer>().gameObject.AddComponent<HighlightableObject>();
+        var go = Box(Root, name, position, layer);
+        Add<MeshRenderer>(go, "Outline").gameObject.AddComponent<HighlightableObject>();
         return AddInteraction(go, onInteract);
     }
 
-    static TeleportPointAlt PointAlt(GameObject parent, Vector3 position, out Transform target)
+    GameObject PointAlt(Vector3 position, out Transform target)
     {
-        var go = Box(parent, "PointAlt", position);
-        target = At(parent, "Target", new Vector3(3, 0, 8), Quaternion.Euler(0, 90, 0));
-        return go.AddComponent<TeleportPointAlt>().Set("targetTransform", target).Set("_mesh", Obj("Mesh", go));
+        var go = Box(Root, "PointAlt", position);
+        target = At(Root, "Target", new Vector3(3, 0, 8), Quaternion.Euler(0, 90, 0));
+        return go.AddComponent<TeleportPointAlt>().Set("targetTransform", target).Set("_mesh", Obj("Mesh", go)).gameObject;
     }
 
-    static RadioTask Radio(GameObject parent, float buttonDistance, bool active, out Material buttonMaterial, out Transform button)
+    RadioTask Radio(float buttonDistance, bool active, out Material buttonMaterial, out Transform button)
     {
-        var go = Obj("Radio", parent);
+        var go = Obj("Radio", Root);
         button = Box(go, "Button", new Vector3(0, 0, buttonDistance), 0).transform;
         button.localScale = Vector3.one * 0.1f;
         buttonMaterial = button.gameObject.AddComponent<MeshRenderer>().material;
         return go.AddComponent<RadioTask>().Set("_button", button.gameObject).Set("_isActive", active);
     }
 
-    static void Point(Level s, float x = 960, float y = 540) =>
-        s.Controller.OnMousePosition(Host.Context(InputActionPhase.Performed, new Vector2(x, y)));
-    static void Look(Level s, float dx, float dy) =>
-        s.Controller.OnMouseDeltaPosition(Host.Context(InputActionPhase.Performed, new Vector2(dx, dy)));
-    /// <summary>A press as the Input System sends it: started, performed, canceled.</summary>
-    static void Click(Level s)
+    void Point(float x = 960, float y = 540) => Controller.OnMousePosition(Host.Context(InputActionPhase.Performed, new Vector2(x, y)));
+    void Look(float dx, float dy) => Controller.OnMouseDeltaPosition(Host.Context(InputActionPhase.Performed, new Vector2(dx, dy)));
+    /// <summary>A press on the screen centre as the Input System sends it: started, performed, canceled.</summary>
+    void Click()
     {
+        Point();
         foreach (var phase in new[] { InputActionPhase.Started, InputActionPhase.Performed, InputActionPhase.Canceled })
-            s.Controller.OnLeftMouseButton(Host.Context(phase));
+            Controller.OnLeftMouseButton(Host.Context(phase));
     }
     static GameObject Pointed() => InteractionManager.Instance.PointedObjects[0];
     static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
@@ -151,211 +136,162 @@ public class PlayerTests : UnityTest
     static void Turned(Quaternion expected, Quaternion actual, float degrees = 0.1f) =>
         Assert.True(Quaternion.Angle(expected, actual) < degrees, $"{Quaternion.Angle(expected, actual)} degrees off");
 
-    // ---- J20 pointing and clicking ----
-
     [Fact]
     public void J20_ClickOnTeleportPointAltFadesAndResumes()
     {
         int interactions = 0;
-        TeleportPointAlt point = null;
-        Transform target = null;
-        var s = Training(false, l => AddInteraction((point = PointAlt(l.Root, new Vector3(0, 0, 5), out target)).gameObject, () => interactions++));
-        s.Timeline.PauseTimeline();
-        Point(s);
-        Click(s);
+        Training();
+        var point = PointAlt(new Vector3(0, 0, 5), out var target);
+        AddInteraction(point, () => interactions++);
+        Load(paused: true);
+        Click();
         Host.Run(0.3f);
-        Assert.Equal(1f, s.Fade.color.a, 2);
+        Assert.Equal(1f, Fade.color.a, 2);
         Host.Run(1f);
-        Near(target.position, s.Movement.transform.position);
-        Turned(target.rotation, s.Camera.transform.rotation);
-        Assert.Equal(0f, s.Fade.color.a, 2);
-        Assert.True(s.Playing);
-        Assert.False(point.gameObject.activeSelf);
-        Assert.Equal(0, interactions);
+        Near(target.position, Movement.transform.position);
+        Turned(target.rotation, Camera.transform.rotation);
+        Assert.Equal(0f, Fade.color.a, 2);
+        Assert.True(Playing && !point.activeSelf && interactions == 0);
     }
 
     [Fact]
     public void MouseRayHitsOnlyLayerSevenAndTheHighlightFollowsIt()
     {
-        InteractableObject valve = null;
-        var s = Training(false, l =>
-        {
-            Interactable(l.Root, "Crate", new Vector3(0, 0, 3), () => { }, layer: 0);
-            valve = Interactable(l.Root, "Valve", new Vector3(0, 0, 6), () => { });
-        });
+        Training();
+        Interactable("Crate", new Vector3(0, 0, 3), layer: 0);
+        var valve = Interactable("Valve", new Vector3(0, 0, 6));
+        Load();
         Assert.Contains(Logs, l => l.type == LogType.Error && l.message.Contains("not in the InteractableObjects layer"));
         var outline = valve.GetComponentInChildren<MeshRenderer>();
-        Point(s);
+        Point();
         Host.Step();
-        Assert.Same(valve.gameObject, Pointed());
-        Assert.True(outline.enabled);
-        Point(s, 100, 100);
+        Assert.True(Pointed() == valve.gameObject && outline.enabled);
+        Point(100, 100);
         Host.Step();
-        Assert.Null(Pointed());
-        Assert.False(outline.enabled);
+        Assert.False(Pointed() != null || outline.enabled);
     }
 
     [Fact]
     public void ClickTakesATeleportPointBeforeAnInteractableAndSkipsADisabledOne()
     {
         int point = 0, valve = 0;
-        GameObject tp = null;
-        InteractableObject io = null;
-        var s = Training(false, l =>
-        {
-            tp = Box(l.Root, "Point", new Vector3(0, 0, 5));
-            tp.AddComponent<TeleportPoint>().Set("_mesh", Obj("Mesh", tp));
-            AddInteraction(tp, () => point++);
-            io = Interactable(l.Root, "Valve", new Vector3(0, 0, 10), () => valve++);
-        });
-        s.Timeline.PauseTimeline();
-        Point(s);
-        Click(s);
+        Training();
+        var tp = Box(Root, "Point", new Vector3(0, 0, 5));
+        tp.AddComponent<TeleportPoint>().Set("_mesh", Obj("Mesh", tp));
+        AddInteraction(tp, () => point++);
+        var io = Interactable("Valve", new Vector3(0, 0, 10), () => valve++);
+        Load(paused: true);
+        Click();
         Host.Step();
-        Near(new Vector3(0, 0, 1), s.Movement.transform.position);
+        Near(new Vector3(0, 0, 1), Movement.transform.position);
         Host.Run(0.1f);
-        Near(new Vector3(0, 0, 5), s.Movement.transform.position);
-        Assert.True(s.Playing && !tp.activeSelf && point == 0);
-        Point(s);
-        Click(s);
+        Near(new Vector3(0, 0, 5), Movement.transform.position);
+        Assert.True(Playing && !tp.activeSelf && point == 0);
+        Click();
         io.enabled = false;
-        Click(s);
+        Click();
         Assert.Equal(1, valve);
     }
-
-    // ---- J21 mouse look ----
 
     [Fact]
     public void J21_MouseDeltaTurnsTheCameraWithAVerticalClamp()
     {
-        var s = Training(false);
-        Look(s, 30, 10);
-        Turned(Quaternion.Euler(-10, 30, 0), s.Camera.transform.rotation);
-        Look(s, 0, 500);
-        Turned(Quaternion.Euler(-89.9f, 30, 0), s.Camera.transform.rotation);
+        Training();
+        Load();
+        Look(30, 10);
+        Turned(Quaternion.Euler(-10, 30, 0), Camera.transform.rotation);
+        Look(0, 500);
+        Turned(Quaternion.Euler(-89.9f, 30, 0), Camera.transform.rotation);
     }
 
     [Fact]
     public void BorderLookTurnsAtTheScreenEdgeAndLockedMovementStopsBothLooks()
     {
-        var s = Training(false);
-        s.Movement.UseAltMouseLook = true;
-        Look(s, 30, 0);
-        Point(s, 1919, 540);
+        Training();
+        Load();
+        Movement.UseAltMouseLook = true;
+        Look(30, 0);
+        Point(1919, 540);
+        Host.Run(2f / 60);
+        Turned(Quaternion.Euler(0, 10, 0), Camera.transform.rotation);
+        Movement._lockMovement = true;
         Host.Step();
-        Host.Step();
-        Turned(Quaternion.Euler(0, 10, 0), s.Camera.transform.rotation);
-        s.Movement._lockMovement = true;
-        Host.Step();
-        s.Movement.UseAltMouseLook = false;
-        Look(s, 30, 0);
-        Turned(Quaternion.Euler(0, 10, 0), s.Camera.transform.rotation);
+        Movement.UseAltMouseLook = false;
+        Look(30, 0);
+        Turned(Quaternion.Euler(0, 10, 0), Camera.transform.rotation);
     }
-
-    // ---- J22 click task, J23 teleport points ----
 
     [Fact]
     public void J22_ClickTaskShowsItsObjectPausesAndTheClickContinues()
     {
         ClickTask task = null;
-        InteractableObject io = null;
-        var s = Training(false, l =>
-        {
-            io = Interactable(l.Root, "Lever", new Vector3(0, 0, 5), () => task.ContinueTimeline());
-            task = Obj("ClickTask", l.Root).AddComponent<ClickTask>().Set("interactableObject", io);
-        });
+        Training();
+        var io = Interactable("Lever", new Vector3(0, 0, 5), () => task.ContinueTimeline());
+        task = Add<ClickTask>(Root, "ClickTask").Set("interactableObject", io);
+        Load();
         Assert.False(io.enabled);
         task.EnableAndShowInteractableObject();
-        Assert.False(s.Playing);
-        Assert.True(io.enabled && io.gameObject.activeSelf && io.GetComponentInChildren<MeshRenderer>().enabled);
-        Assert.True(Source(s.Sounds, "highlightSource").isPlaying);
-        Point(s);
-        Click(s);
-        Assert.True(s.Playing);
-        Assert.False(io.enabled || io.gameObject.activeSelf);
+        Assert.True(!Playing && io.enabled && io.gameObject.activeSelf && io.GetComponentInChildren<MeshRenderer>().enabled);
+        Assert.True(Source(SoundManager, "highlightSource").isPlaying);
+        Click();
+        Assert.False(!Playing || io.enabled || io.gameObject.activeSelf);
     }
 
     [Fact]
     public void J23_MoveActionShowsItsTeleportPointWithTheHighlightSound()
     {
-        var s = Training(false);
+        Training();
+        Load();
         ActionButton.executeActionEvent(new ActionCommand { ActionType = ActionCommandType.Move, TeleportPointIndex = 1 });
-        Assert.False(s.Points[0].activeSelf);
-        Assert.True(s.Points[1].activeSelf);
-        Assert.True(Source(s.Sounds, "highlightSource").isPlaying);
+        Assert.True(!Points[0].activeSelf && Points[1].activeSelf && Source(SoundManager, "highlightSource").isPlaying);
     }
-
-    // ---- J24 radio, J25 sign task ----
 
     [Fact]
     public void J24_RadioButtonClickCompletesOnceAndResumes()
     {
-        RadioTask radio = null;
-        Material material = null;
-        var s = Training(false, l => radio = Radio(l.Root, 0, true, out material, out _));
+        Training();
+        var radio = Radio(12, true, out var material, out var button);
+        Load(paused: true);
         Near(new Vector3(0, 0, 0.5f), radio.transform.position);
         Assert.Equal(1, material.GetInt("_Highlighted"));
-        s.Timeline.PauseTimeline();
-        Point(s);
-        Click(s);
-        Assert.False(radio.IsActive);
-        Assert.True(s.Playing);
-        Assert.Equal("buttonClick", s.Common);
-        s.Timeline.PauseTimeline();
-        Click(s);
-        Assert.False(s.Playing);
-    }
-
-    [Fact]
-    public void RadioButtonCountsOnlyWithinTenUnits()
-    {
-        RadioTask radio = null;
-        Transform button = null;
-        var s = Training(false, l => radio = Radio(l.Root, 12, true, out _, out button));
-        Point(s);
-        Click(s);
-        Assert.True(radio.IsActive);
+        Click();
+        Assert.True(radio.IsActive && !Playing);
         button.localPosition = new Vector3(0, 0, 9);
-        Click(s);
-        Assert.False(radio.IsActive);
+        Click();
+        Assert.Equal((false, true, "buttonClick"), (radio.IsActive, Playing, Common));
+        Timeline.PauseTimeline();
+        Click();
+        Assert.False(Playing);
     }
 
     [Fact]
     public void J25_CorrectSignCompletesOnlyWhileActiveAndSlidesToTheTarget()
     {
-        SignTask sign = null;
-        GameObject right = null, wrong = null;
-        Transform board = null;
-        var s = Training(false, l =>
-        {
-            right = Interactable(l.Root, "Right", new Vector3(-1, 0, 4), () => { }).gameObject;
-            wrong = Interactable(l.Root, "Wrong", new Vector3(1, 0, 4), () => { }).gameObject;
-            board = At(l.Root, "Board", new Vector3(0, 1, 3), Quaternion.Euler(0, 180, 0));
-            sign = Obj("Signs", l.Root).AddComponent<SignTask>().Set("_targetTransform", board).Set("_taskObjs", new[] { right, wrong });
-        });
-        s.Timeline.PauseTimeline();
+        Training();
+        GameObject right = Interactable("Right", new Vector3(-1, 0, 4)).gameObject, wrong = Interactable("Wrong", new Vector3(1, 0, 4)).gameObject;
+        var board = At(Root, "Board", new Vector3(0, 1, 3), Quaternion.Euler(0, 180, 0));
+        var sign = Add<SignTask>(Root, "Signs").Set("_targetTransform", board).Set("_taskObjs", new[] { right, wrong });
+        Load(paused: true);
         sign.Incorrect();
-        Assert.Equal("wrongAnswer", s.Answer);
+        Assert.Equal("wrongAnswer", Answer);
         sign.Correct();
         Host.Step();
-        Assert.False(s.Playing || !wrong.activeSelf);
+        Assert.False(Playing || !wrong.activeSelf);
         sign.IsActive = true;
         sign.Correct();
-        Assert.True(s.Playing);
-        Assert.Equal("rightAnswer", s.Answer);
+        Assert.Equal((true, "rightAnswer"), (Playing, Answer));
         Host.Run(3f);
         Assert.False(wrong.activeSelf);
         Near(board.position, right.transform.position);
         Turned(board.rotation, right.transform.rotation, 1f);
     }
 
-    // ---- J31 guide and workers ----
-
     [Fact]
     public void J31_MoveWalksTheGuideThenTurnsAndTeleportWarpsIt()
     {
-        Transform guide = null;
-        Training(false, l => (guide = Obj("Guide", l.Root).transform).gameObject.AddComponent<NavMeshAgent>().gameObject.AddComponent<WorkManager>());
+        Training();
+        var guide = Add<NavMeshAgent>(Root, "Guide").gameObject.AddComponent<WorkManager>().transform;
+        Load();
         Quaternion east = Quaternion.Euler(0, 90, 0), south = Quaternion.Euler(0, 180, 0);
         ActionButton.executeActionEvent(new ActionCommand { ActionType = ActionCommandType.Move, TargetPosition = new Vector3(0, 0, 7), TargetRotation = east });
         Host.Run(1f);
@@ -373,14 +309,10 @@ public class PlayerTests : UnityTest
     [Fact]
     public void WorkerPatrolsItsPointsInALoop()
     {
-        Transform a = null, b = null, worker = null;
-        Training(false, l =>
-        {
-            a = At(l.Root, "A", new Vector3(4, 0, 0));
-            b = At(l.Root, "B", new Vector3(4, 0, 4));
-            worker = Obj("Worker", l.Root).AddComponent<NavMeshAgent>().transform;
-            worker.gameObject.AddComponent<Worker>().Set("patrolPoints", new[] { a, b });
-        });
+        Training();
+        Transform a = At(Root, "A", new Vector3(4, 0, 0)), b = At(Root, "B", new Vector3(4, 0, 4));
+        var worker = Add<NavMeshAgent>(Root, "Worker").gameObject.AddComponent<Worker>().Set("patrolPoints", new[] { a, b }).transform;
+        Load();
         var visits = new List<Transform>();
         for (int i = 0; i < 400; i++)
         {
@@ -391,97 +323,85 @@ public class PlayerTests : UnityTest
         Assert.Equal(new[] { a, b, a, b }, visits.Take(4));
     }
 
-    // ---- J32 VR ----
-
     [Fact]
     public void J32_HeadsetPicksTheVRPlayerAndTriggerTeleportsToThePoint()
     {
-        TeleportPointAlt point = null;
-        Transform target = null;
-        var s = Training(true, l => point = PointAlt(l.Root, new Vector3(0, 1.5f, 5), out target));
-        Assert.True(GameManager.Instance.IsInVR && s.Rig.gameObject.activeSelf && !s.Controller.gameObject.activeSelf);
-        Assert.Same(s.Rig.transform, s.Sfx.transform.parent);
-        s.Timeline.PauseTimeline();
-        Host.Perform(s.Position, new Vector3(0, 1.5f, 0));
-        Host.Perform(s.Rotation, Quaternion.identity);
+        Training(headset: true);
+        var point = PointAlt(new Vector3(0, 1.5f, 5), out var target);
+        Load(paused: true);
+        Assert.True(GameManager.Instance.IsInVR && Rig.gameObject.activeSelf && !Controller.gameObject.activeSelf && Sfx.transform.parent == Rig.transform);
+        Host.Perform(Position, new Vector3(0, 1.5f, 0));
         Host.Step();
-        Host.Perform(s.Trigger);
+        Host.Perform(Trigger);
         Host.Run(0.25f);
-        Assert.Equal(1f, s.FadeMaterial.GetFloat("_Alpha"), 2);
+        Assert.Equal(1f, FadeMaterial.GetFloat("_Alpha"), 2);
         Host.Run(1f);
-        Near(target.position, s.Rig.transform.position);
-        Assert.Equal(0f, s.FadeMaterial.GetFloat("_Alpha"), 2);
-        Assert.True(s.Playing);
-        Assert.False(point.gameObject.activeSelf);
+        Near(target.position, Rig.transform.position);
+        Assert.Equal(0f, FadeMaterial.GetFloat("_Alpha"), 2);
+        Assert.True(Playing && !point.activeSelf);
     }
 
     [Fact]
     public void WithoutAHeadsetTheFlatPlayerIsChosen()
     {
-        var s = Training(false);
-        Assert.False(GameManager.Instance.IsInVR || s.Rig.gameObject.activeSelf || !s.Controller.gameObject.activeSelf);
-        Assert.Same(s.Controller.transform, s.Sfx.transform.parent);
+        Training();
+        Load();
+        Assert.True(!GameManager.Instance.IsInVR && !Rig.gameObject.activeSelf && Controller.gameObject.activeSelf && Sfx.transform.parent == Controller.transform);
     }
 
     [Fact]
     public void LeftHandPointsIntoSlotOneAndItsTriggerSkipsADisabledInteractable()
     {
         int interactions = 0;
-        InteractableObject io = null;
-        var s = Training(true, l =>
-        {
-            l.Hand.name = "LeftHand Controller";
-            io = Interactable(l.Root, "Valve", new Vector3(0, 1, 4), () => interactions++);
-        });
-        Host.Perform(s.Position, new Vector3(0, 1, 0));
+        Training(headset: true);
+        Hand.name = "LeftHand Controller";
+        var io = Interactable("Valve", new Vector3(0, 1, 4), () => interactions++);
+        Load();
+        Host.Perform(Position, new Vector3(0, 1, 0));
         Host.Step();
-        Assert.Same(io.gameObject, InteractionManager.Instance.PointedObjects[1]);
-        Assert.Null(Pointed());
-        Host.Perform(s.Trigger);
+        Assert.True(InteractionManager.Instance.PointedObjects[1] == io.gameObject && Pointed() == null);
+        Host.Perform(Trigger);
         io.enabled = false;
-        Host.Perform(s.Trigger);
+        Host.Perform(Trigger);
         Assert.Equal(1, interactions);
     }
 
     [Fact]
     public void VRMenuButtonsToggleTheNotesAndOpenTheIngameMenu()
     {
-        var s = Training(true);
-        Host.Perform(s.MenuButton);
-        Assert.True(s.UI.NoteCanvas.enabled);
-        Assert.Equal("menuOpen", s.Common);
-        Host.Perform(s.MenuButton);
-        Assert.False(s.UI.NoteCanvas.enabled);
-        Assert.Equal("menuClose", s.Common);
-        Host.Perform(s.IngameMenu);
-        Assert.True(s.Menu.activeSelf);
+        Training(headset: true);
+        Load();
+        Host.Perform(MenuButton);
+        Assert.Equal((true, "menuOpen"), (Notes.enabled, Common));
+        Host.Perform(MenuButton);
+        Assert.Equal((false, "menuClose"), (Notes.enabled, Common));
+        Host.Perform(IngameMenu);
+        Assert.True(Menu.activeSelf);
     }
 
     [Fact]
     public void VRRadioFollowsTheHandAndTheGripCompletesItOnlyWhileActive()
     {
-        RadioTask radio = null;
-        Material material = null;
-        var s = Training(true, l => radio = Radio(l.Root, 0, false, out material, out _));
-        s.Timeline.PauseTimeline();
-        Host.Perform(s.Grip);
-        Assert.False(s.Common != null || s.Playing);
-        s.Hand.transform.localPosition = new Vector3(0.3f, 1.2f, 0.4f);
+        Training(headset: true);
+        var radio = Radio(0, false, out var material, out _);
+        Load(paused: true);
+        Host.Perform(Grip);
+        Assert.False(Common != null || Playing);
+        Hand.transform.localPosition = new Vector3(0.3f, 1.2f, 0.4f);
         radio.IsActive = true;
         Host.Step();
-        Near(s.Hand.transform.position, radio.transform.position);
+        Near(Hand.transform.position, radio.transform.position);
         Assert.Equal(0, material.GetInt("_Highlighted"));
-        Host.Perform(s.Grip);
-        Assert.False(radio.IsActive);
-        Assert.True(s.Playing);
-        Assert.Equal("buttonClick", s.Common);
+        Host.Perform(Grip);
+        Assert.Equal((false, true, "buttonClick"), (radio.IsActive, Playing, Common));
     }
 
     [Fact]
     public void ControllerShakeSendsAHapticImpulseToTheHand()
     {
-        CameraShake shake = null;
-        Training(true, l => shake = Obj("Shake", l.Root).AddComponent<CameraShake>());
+        Training(headset: true);
+        var shake = Add<CameraShake>(Root, "Shake");
+        Load();
         shake.AddControllerShake();
         Assert.Equal(new[] { (1u, 1f, 0.25f) }, Host.Haptics(XRNode.RightHand));
         Assert.Empty(Host.Haptics(XRNode.LeftHand));
@@ -495,8 +415,7 @@ public class PlayerTests : UnityTest
         Transform camera = At(root, "Camera", new Vector3(2, 1.7f, 1), Quaternion.Euler(10, 0, 0)), controller = At(root, "Controller", new Vector3(0.3f, 1.2f, 0.4f));
         var body = Obj("Body", root);
         var animator = body.AddComponent<Animator>();
-        Transform headBone = Obj("Head", body).transform, handBone = Obj("Hand", body).transform;
-        headBone.localPosition = new Vector3(0, 1.6f, 0);
+        Transform headBone = At(body, "Head", new Vector3(0, 1.6f, 0)), handBone = Obj("Hand", body).transform;
         var hand = new VRMap { vrTarget = controller, rigTarget = handBone, trackingPosOffset = new Vector3(0, 0, -0.1f) };
         body.AddComponent<VRBody>().Set("_headConstraint", headBone).Set("footOffset", new Vector3(0, 0.1f, 0))
             .Set("head", new VRMap { vrTarget = camera, rigTarget = headBone }).Set("handR", hand).Set("handL", hand);
@@ -511,8 +430,6 @@ public class PlayerTests : UnityTest
         Host.Run(2f / 60);
         Assert.Equal(0f, animator.GetIKPositionWeight(AvatarIKGoal.RightFoot));
     }
-
-    // ---- J34 visual helpers ----
 
     [Fact]
     public void J34_HoseRendererDrawsBezierPointsBetweenItsPoints()
@@ -539,7 +456,7 @@ public class PlayerTests : UnityTest
         Transform character = At(root, "Character", new Vector3(1, 0, 0), Quaternion.Euler(0, 90, 0)), bone = At(root, "Bone", new Vector3(1, 1, 2)),
             bit = At(root, "DrillBit", new Vector3(2, 3, 4)), effect = At(root, "Effect", new Vector3(0, 0, -1));
         var collider = character.gameObject.AddComponent<BoxCollider>();
-        Obj("Attach", root).AddComponent<AttachToBone>().Set("_char", character).Set("_collider", collider).Set("_bone", bone);
+        Add<AttachToBone>(root, "Attach").Set("_char", character).Set("_collider", collider).Set("_bone", bone);
         var vfx = effect.gameObject.AddComponent<VisualEffect>();
         effect.gameObject.AddComponent<DrillingVFXPosition>().Set("_target", bit);
         root.SetActive(true);
@@ -553,17 +470,16 @@ public class PlayerTests : UnityTest
     public void TunnelPiecesLoopAndCameraShakeRestoresTheCamera()
     {
         var tunnel = Obj("Tunnel");
-        var piece = Obj("Piece", tunnel);
-        piece.transform.position = new Vector3(-9.96f, 0, 0);
-        tunnel.AddComponent<TunnelMovement>().Set("tunnelPiece", piece).gameObject.AddComponent<GameManager>();
-        var shake = Obj("Camera", tunnel).AddComponent<CameraShake>();
+        var piece = At(tunnel, "Piece", new Vector3(-9.96f, 0, 0));
+        tunnel.AddComponent<TunnelMovement>().Set("tunnelPiece", piece.gameObject).gameObject.AddComponent<GameManager>();
+        var shake = Add<CameraShake>(tunnel, "Camera");
         Vector3 eye = shake.transform.position = new Vector3(0, 1.7f, 0);
         tunnel.SetActive(true);
         Assert.Equal(12, tunnel.transform.childCount);
         Near(new Vector3(50, 0, 0), tunnel.transform.GetChild(11).position);
         shake.AddCameraShake(0.5f);
         Host.Step();
-        Near(new Vector3(45, 0, 0), piece.transform.position);
+        Near(new Vector3(45, 0, 0), piece.position);
         Near(new Vector3(4.95f, 0, 0), tunnel.transform.GetChild(2).position);
         Assert.NotEqual(eye, shake.transform.position);
         Near(eye, shake.transform.position);

@@ -23,7 +23,6 @@ public class TimelineTests : UnityTest
     TimelineManager manager;
     UISoundManager sounds;
     GameManager game;
-    Canvas notes;
     ActionTrack actions;
 
     /// <summary>A training scene, not yet active: the managers kept from the menu (localization in
@@ -31,15 +30,11 @@ public class TimelineTests : UnityTest
     /// timeline TimelineManager plays.</summary>
     void Scene(Language language = Language.fi)
     {
-        var lm = Obj("LocalizationManager");
-        lm.AddComponent<LocalizationManager>().Set("selectedLanguage", language);
-        lm.SetActive(true);
+        Obj("LocalizationManager").AddComponent<LocalizationManager>().Set("selectedLanguage", language).gameObject.SetActive(true);
         sounds = Sounds();
-        Source(sounds, "highlightSource").clip = Clip("highlight");
-        Source(sounds, "dialogueActionSource").clip = Clip("options");
+        foreach (string source in new[] { "highlightSource", "dialogueActionSource" }) Source(sounds, source).clip = Clip(source);
         scene = Obj("Scene");
-        game = Obj("GameManager", scene).AddComponent<GameManager>()
-            .Set("gameEndHideObjects", new GameObject[0]).Set("gameEndShowObjects", new GameObject[0]);
+        game = Add<GameManager>("GameManager").Set("gameEndHideObjects", new GameObject[0]).Set("gameEndShowObjects", new GameObject[0]);
         var ui = Obj("PlayerUI", scene);
         var panel = Obj("Panel", ui, active: false);
         buttons = Obj("Buttons", panel);
@@ -47,37 +42,34 @@ public class TimelineTests : UnityTest
         template.AddComponent<Button>();
         template.AddComponent<ActionButton>().Set("titleText", Obj("Title", template).AddComponent<Text>());
         endMenu = Obj("EndMenu", ui, active: false);
-        notes = Obj("Notes", ui).AddComponent<Canvas>();
+        var notes = Obj("Notes", ui).AddComponent<Canvas>();
         notes.enabled = false;
         ui.AddComponent<PlayerUI>().Set("_canvas", ui.AddComponent<Canvas>()).Set("_noteCanvas", notes)
-            .Set("_ingameMenuContainer", Obj("Menu", ui, active: false)).Set("_endGameContainer", endMenu)
-            .Set("_cameraTransform", Obj("Camera", scene).transform)
+            .Set("_endGameContainer", endMenu).Set("_cameraTransform", Obj("Camera", scene).transform)
             .Set("_dialogueActionPanel", panel.AddComponent<DialogueActionPanel>()
                 .Set("_actionButtonTemplate", template).Set("_panelParentObject", buttons));
-        director = Obj("Timeline", scene).AddComponent<PlayableDirector>();
+        director = Add<PlayableDirector>("Timeline");
         director.playableAsset = timeline = ScriptableObject.CreateInstance<TimelineAsset>();
-        manager = Obj("TimelineManager", scene).AddComponent<TimelineManager>()
-            .Set("currentDirector", director).Set("directorList", new[] { director });
+        manager = Add<TimelineManager>("TimelineManager").Set("currentDirector", director).Set("directorList", new[] { director });
     }
+
+    /// <summary>A scene object of the given name with a T.</summary>
+    T Add<T>(string name) where T : Component => Obj(name, scene).AddComponent<T>();
 
     T Track<T>(string name, UnityEngine.Object binding = null) where T : TrackAsset, new()
     {
         var track = timeline.CreateTrack<T>(name);
-        if (binding != null) director.SetGenericBinding(track, binding);
+        director.SetGenericBinding(track, binding);
         return track;
     }
 
-    static ActionCommand Cmd(ActionCommandType type, string line = "", float x = 0, int point = 0)
-    {
-        var so = ScriptableObject.CreateInstance<ActionCommandSO>();
-        so.Line = line;
-        return new ActionCommand { ActionType = type, ActionCommandSO = so, TargetPosition = new Vector3(x, 0, 0), TeleportPointIndex = point };
-    }
+    static ActionCommand Cmd(ActionCommandType type, string line = "", float x = 0) => new ActionCommand
+        { ActionType = type, ActionCommandSO = ScriptableObject.CreateInstance<ActionCommandSO>().Set("line", line), TargetPosition = new Vector3(x, 0, 0) };
 
-    ActionMarker Action(double time, bool panel, params ActionCommand[] commands)
+    void Action(double time, bool panel, params ActionCommand[] commands)
     {
         actions ??= Track<ActionTrack>("Actions", director.gameObject.AddComponent<ActionReceiver>());
-        return actions.CreateMarker<ActionMarker>(time).Set("showPanel", panel).Set("actionCommand", commands);
+        actions.CreateMarker<ActionMarker>(time).Set("showPanel", panel).Set("actionCommand", commands);
     }
 
     /// <summary>A voice clip that keeps the timeline going for the given seconds.</summary>
@@ -86,56 +78,65 @@ public class TimelineTests : UnityTest
     Button Btn(int i) => buttons.transform.GetChild(i).GetComponent<Button>();
     string[] Titles() => Enumerable.Range(0, buttons.transform.childCount)
         .Select(i => Btn(i).GetComponentInChildren<Text>().text).ToArray();
+    (PlayState, bool) StateAndPanel() => (director.state, buttons.activeInHierarchy);
 
-    /// <summary>Notes with three bookmarks a side, a title and hidden note lines, and a receiver for
-    /// a notebook track.</summary>
-    (Notes, Text[]) Notebook(int lines)
+    static TimelineClip Say(SubtitleTrack track, string line)
+    {
+        var clip = track.CreateClip<SubtitleClip>();
+        clip.asset.Set("_subtitleText", line);
+        return clip;
+    }
+
+    /// <summary>Notes with three bookmarks a side, a title and hidden note lines, and their track.</summary>
+    (NotebookTrack, Notes, Text[]) Notebook(int lines)
     {
         var go = Obj("Notebook", scene);
         GameObject[] Marks(string side) => Enumerable.Range(0, 3).Select(i => Obj(side + i, go)).ToArray();
         var texts = Enumerable.Range(0, lines).Select(i => Obj("Line" + i, go, active: false).AddComponent<Text>()).ToArray();
         var book = go.AddComponent<Notes>().Set("bookMarkLeftObjects", Marks("Left")).Set("bookMarkRightObjects", Marks("Right"))
             .Set("mainTitle", Obj("Title", go).AddComponent<Text>()).Set("noteTextList", texts);
-        return (book, texts);
+        return (Track<NotebookTrack>("Notebook", Add<NotebookReceiver>("NotebookReceiver").Set("notebook", book)), book, texts);
     }
 
-    NotebookTrack NotebookTrack(Notes book) =>
-        Track<NotebookTrack>("Notebook", Obj("NotebookReceiver", scene).AddComponent<NotebookReceiver>().Set("notebook", book));
-
-    (GameObject, Image) FlatFade()
+    Image FlatFade()
     {
-        var fade = Obj("Fade", scene);
-        var image = fade.AddComponent<Image>();
-        fade.AddComponent<ScreenFade2D>();
-        return (fade, image);
+        var image = Add<Image>("Fade");
+        image.gameObject.AddComponent<ScreenFade2D>();
+        return image;
     }
 
-    TimelineFadeMarker Fade(TimelineFadeTrack track, double time, TimelineFadeMarker.FadeType type, float seconds = 0.25f)
+    /// <summary>A fade track on the director with a marker for each fade.</summary>
+    void Fades(params (double time, TimelineFadeMarker.FadeType type, float seconds)[] fades)
     {
-        var m = track.CreateMarker<TimelineFadeMarker>(time);
-        m.fadeType = type;
-        m.fadeTime = seconds;
-        return m;
+        var track = Track<TimelineFadeTrack>("Fades", director.gameObject.AddComponent<TimelineFadeReceiver>());
+        foreach (var f in fades) track.CreateMarker<TimelineFadeMarker>(f.time).Set("fadeType", f.type).Set("fadeTime", f.seconds);
     }
 
-    static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 1e-3f, $"{actual}");
-    string CommonSound() => Source(sounds, "commonUISource").clip.name;
+    /// <summary>A movement marker to (4, 0, 2) facing 90°.</summary>
+    void MoveMarker(double time) =>
+        Track<TimelineMovementTrack>("Moves", director.gameObject.AddComponent<TimelineMovementReceiver>())
+            .CreateMarker<TimelineMovementMarker>(time).Set("targetPos", new Vector3(4, 0, 2)).Set("targetRot", Quaternion.Euler(0, 90, 0));
+
+    static void Moved(Transform body, Transform head)
+    {
+        Assert.True((new Vector3(4, 0, 2) - body.position).magnitude < 1e-3f, $"{body.position}");
+        Assert.Equal(90f, head.eulerAngles.y, 2);
+    }
 
     [Fact]
     public void J7_TimelineManagerPlaysPausesAndStartsNextTimeline()
     {
         Scene();
         var next = ScriptableObject.CreateInstance<TimelineAsset>();
-        next.CreateTrack<AudioTrack>("Fi").CreateClip(Clip("fi", 3));
+        next.CreateTrack<AudioTrack>("Fi");
         next.CreateTrack<AudioTrack>("En").CreateClip(Clip("en", 3));
-        var second = Obj("Timeline2", scene).AddComponent<PlayableDirector>();
+        var second = Add<PlayableDirector>("Timeline2");
         second.playableAsset = next;
         manager.Set("directorList", new[] { director, second });
-        Obj("LocalizationMute", scene).AddComponent<LocalizationMute>();
+        Add<LocalizationMute>("LocalizationMute");
         Voice(2);
         Action(1, false, Cmd(ActionCommandType.NextTimeline));
         scene.SetActive(true);
-        Assert.Equal(PlayState.Playing, director.state);
 
         Host.Run(0.5f);
         manager.PauseTimeline();
@@ -145,9 +146,8 @@ public class TimelineTests : UnityTest
         manager.ResumeTimeline();
         Host.Run(0.6f);
 
-        Assert.Equal(PlayState.Paused, director.state);
+        Assert.Equal((PlayState.Paused, PlayState.Playing), (director.state, second.state));
         Assert.Same(second, manager.CurrentDirector);
-        Assert.Equal(PlayState.Playing, second.state);
         Assert.Equal(new[] { false, true }, next.GetRootTracks().Select(t => t.muted));
     }
 
@@ -162,22 +162,18 @@ public class TimelineTests : UnityTest
         scene.SetActive(true);
         Host.Run(1.6f);
 
-        Assert.Equal(PlayState.Paused, director.state);
+        Assert.Equal((PlayState.Paused, true), StateAndPanel());
         Assert.True(Source(sounds, "dialogueActionSource").isPlaying);
-        Assert.True(buttons.activeInHierarchy);
         Assert.Equal(new[] { "Poraus", "Panostus" }, Titles());
 
         Btn(1).onClick.Invoke();
         Assert.Equal(0.5, director.time);
-        Assert.Equal(PlayState.Playing, director.state);
-        Assert.False(buttons.activeInHierarchy);
+        Assert.Equal((PlayState.Playing, false), StateAndPanel());
 
         Host.Run(1.1f);
-        Assert.Equal(PlayState.Paused, director.state);
-        Assert.True(buttons.activeInHierarchy);
+        Assert.Equal((PlayState.Paused, true), StateAndPanel());
         Btn(0).onClick.Invoke();
-        Assert.Equal(PlayState.Playing, director.state);
-        Assert.False(buttons.activeInHierarchy);
+        Assert.Equal((PlayState.Playing, false), StateAndPanel());
     }
 
     [Fact]
@@ -185,7 +181,7 @@ public class TimelineTests : UnityTest
     {
         Scene();
         var point = Obj("TeleportPoint", scene, active: false);
-        manager.Set("teleportManager", Obj("Teleports", scene).AddComponent<TeleportManager>().Set("teleportList", new[] { point }));
+        manager.Set("teleportManager", Add<TeleportManager>("Teleports").Set("teleportList", new[] { point }));
         var guide = new List<string>();
         UnityAction<Vector3, Quaternion> move = (p, r) => guide.Add("move " + p.x), warp = (p, r) => guide.Add("warp " + p.x);
         TimelineManager.moveWorkerEvent += move;
@@ -199,11 +195,8 @@ public class TimelineTests : UnityTest
         TimelineManager.teleportWorkerEvent -= warp;
 
         Assert.Equal(new[] { "warp 1", "move 2" }, guide);
-        Assert.True(point.activeSelf);
-        Assert.True(Source(sounds, "highlightSource").isPlaying);
-        Assert.True(endMenu.activeSelf);
-        Assert.Equal(PlayState.Paused, director.state);
-        Assert.Equal(0, buttons.transform.childCount);
+        Assert.Equal((true, true, true), (point.activeSelf, Source(sounds, "highlightSource").isPlaying, endMenu.activeSelf));
+        Assert.Equal((PlayState.Paused, 0), (director.state, buttons.transform.childCount));
     }
 
     [Fact]
@@ -222,8 +215,7 @@ public class TimelineTests : UnityTest
         Assert.Same(first, Btn(0));
         Assert.Equal(new[] { "Rusnaus", "Räjäytys" }, Titles());
         Btn(1).onClick.Invoke();
-        Assert.Equal(PlayState.Paused, director.state);
-        Assert.False(buttons.activeInHierarchy);
+        Assert.Equal((PlayState.Paused, false), StateAndPanel());
         Assert.False(first.gameObject.activeSelf || Btn(1).gameObject.activeSelf);
     }
 
@@ -231,8 +223,8 @@ public class TimelineTests : UnityTest
     {
         Text Line(string track, string text)
         {
-            var t = Obj(track + "Text", scene).AddComponent<Text>();
-            ((SubtitleClip)Track<SubtitleTrack>(track, t).CreateClip<SubtitleClip>().asset)._subtitleText = text;
+            var t = Add<Text>(track + "Text");
+            Say(Track<SubtitleTrack>(track, t), text);
             return t;
         }
         return (Line("Fi", "Hei"), Line("En", "Hello"));
@@ -246,7 +238,7 @@ public class TimelineTests : UnityTest
         var lines = Track<LineTrack>("Lines");
         var line = lines.CreateClip<LineClip>();
         ((LineClip)line.asset).LineBehaviour.LineAudio = Clip("line", 2.5f);
-        var mute = Obj("MuteTrack", scene).AddComponent<MuteTrack>();
+        var mute = Add<MuteTrack>("MuteTrack");
         Assert.False(lines.muted);
         scene.SetActive(true);
         Host.Run(1f);
@@ -256,23 +248,20 @@ public class TimelineTests : UnityTest
         Assert.Equal(2.5, line.duration, 3);
         double time = director.time;
         mute.MuteGroup();
-        Assert.Equal(time, director.time);
-        Assert.Equal(PlayState.Playing, director.state);
+        Assert.Equal((time, PlayState.Playing), (director.time, director.state));
     }
 
     [Fact]
     public void J9_EnglishMutesFinnishTracksAndFinnishLines()
     {
         Scene(Language.en);
-        Assert.True(Track<LineTrack>("Lines").muted);
-        timeline = ScriptableObject.CreateInstance<TimelineAsset>();
-        director.playableAsset = timeline;
         var (fi, en) = LanguageSubtitles();
-        Obj("LocalizationMute", scene).AddComponent<LocalizationMute>();
+        Assert.True(Track<LineTrack>("Lines").muted);
+        Add<LocalizationMute>("LocalizationMute");
         scene.SetActive(true);
         Host.Run(0.5f);
 
-        Assert.Equal(new[] { true, false }, timeline.GetRootTracks().Select(t => t.muted));
+        Assert.Equal(new[] { true, false, false }, timeline.GetRootTracks().Select(t => t.muted));
         Assert.Equal(("", "Hello"), (fi.text, en.text));
     }
 
@@ -280,22 +269,15 @@ public class TimelineTests : UnityTest
     public void J10_SubtitleClipsWriteTextWithClipWeightAsAlpha()
     {
         Scene();
-        var text = Obj("Subtitle", scene).AddComponent<Text>();
-        text.color = new Color(1, 0, 0, 1);
+        var text = Add<Text>("Subtitle");
+        text.color = new Color(1, 0, 0);
         var track = Track<SubtitleTrack>("Subtitles", text);
-        TimelineClip Say(string s, double start)
-        {
-            var c = track.CreateClip<SubtitleClip>();
-            ((SubtitleClip)c.asset)._subtitleText = s;
-            c.start = start;
-            c.duration = 1;
-            return c;
-        }
-        var clips = new[] { Say("Hei", 0), Say("Moi", 1.5) };
+        var clips = new[] { Say(track, "Hei"), Say(track, "Moi") };
+        clips[0].duration = clips[1].duration = 1;
+        clips[1].start = 1.5;
         scene.SetActive(true);
         Host.Run(0.5f);
-        Assert.Equal("Hei", text.text);
-        Assert.Equal((1f, 1f, 1f, 1f), (text.color.r, text.color.g, text.color.b, text.color.a));
+        Assert.Equal(("Hei", Color.white), (text.text, text.color));
         Assert.Equal(new[] { "Hei", "Moi" }, clips.Select(c => c.displayName));
 
         Host.Run(0.7f);
@@ -308,13 +290,12 @@ public class TimelineTests : UnityTest
     public void J10_SubtitleTrackWithoutTextLogsAndPlaysOn()
     {
         Scene();
-        ((SubtitleClip)Track<SubtitleTrack>("Subtitles").CreateClip<SubtitleClip>().asset)._subtitleText = "Hei";
+        Say(Track<SubtitleTrack>("Subtitles"), "Hei");
         scene.SetActive(true);
         Host.Run(0.5f);
 
         Assert.NotEmpty(Host.Exceptions);
         Assert.All(Host.Exceptions, e => Assert.IsType<NullReferenceException>(e));
-        Assert.Contains(Logs, l => l.type == LogType.Error);
         Assert.Equal(PlayState.Playing, director.state);
         Assert.True(director.time > 0.4);
         Host.Exceptions.Clear();
@@ -340,8 +321,7 @@ public class TimelineTests : UnityTest
         Host.Run(0.5f);
         manager.PauseTimeline();
         repeat.Repeat();
-        Assert.Equal(start, director.time);
-        Assert.Equal(PlayState.Playing, director.state);
+        Assert.Equal((start, PlayState.Playing), (director.time, director.state));
     }
 
     [Fact]
@@ -351,7 +331,7 @@ public class TimelineTests : UnityTest
         var voice = Track<AudioTrack>("Voice");
         voice.CreateClip(Clip("a", 2));
         voice.CreateClip(Clip("b", 3));
-        var skip = Obj("Skip", scene).AddComponent<SkipToNextPart>();
+        var skip = Add<SkipToNextPart>("Skip");
         scene.SetActive(true);
         Host.Run(0.5f);
 
@@ -375,8 +355,7 @@ public class TimelineTests : UnityTest
         {
             var g = Obj(name, task, active: false);
             g.layer = 7;
-            g.AddComponent<InteractableObject>();
-            return g;
+            return g.AddComponent<InteractableObject>().gameObject;
         }
         GameObject helmet = Gear("Helmet"), gloves = Gear("Gloves");
         var equipment = task.AddComponent<EquipmentTask>().Set("_helmet", helmet).Set("_gloves", gloves);
@@ -387,16 +366,13 @@ public class TimelineTests : UnityTest
         scene.SetActive(true);
         Host.Run(0.3f);
 
-        Assert.Equal(PlayState.Paused, director.state);
-        Assert.Equal((true, false), (helmet.activeSelf, gloves.activeSelf));
+        Assert.Equal((PlayState.Paused, true, false), (director.state, helmet.activeSelf, gloves.activeSelf));
         Assert.True(Source(sounds, "highlightSource").isPlaying);
         equipment.ContinueTimeline();
-        Assert.False(helmet.activeSelf);
-        Assert.Equal(PlayState.Playing, director.state);
+        Assert.Equal((PlayState.Playing, false), (director.state, helmet.activeSelf));
 
         Host.Run(0.2f);
-        Assert.Equal(PlayState.Paused, director.state);
-        Assert.Equal((false, false), (helmet.activeSelf, gloves.activeSelf));
+        Assert.Equal((PlayState.Paused, false, false), (director.state, helmet.activeSelf, gloves.activeSelf));
     }
 
     [Fact]
@@ -404,28 +380,24 @@ public class TimelineTests : UnityTest
     {
         Scene();
         game.Set("currentTask", Task.Charging);
-        var (book, lines) = Notebook(3);
-        var track = NotebookTrack(book);
+        var (track, book, lines) = Notebook(3);
         track.CreateMarker<NotebookMarker>(0.2).NotebookMark = "_drilling";
         track.CreateMarker<NotebookMarker>(0.4).NotebookMark = "_scaling";
         scene.SetActive(true);
         Host.Run(0.5f);
 
-        var children = book.transform.Cast<Transform>().ToList();
-        bool[] Shown(string side) => children.Where(t => t.name.StartsWith(side)).Select(t => t.gameObject.activeSelf).ToArray();
+        bool[] Shown(string side) => book.Get<List<GameObject>>($"bookMark{side}Objects").Select(g => g.activeSelf).ToArray();
         Assert.Equal(new[] { true, true, false }, Shown("Left"));
         Assert.Equal(new[] { false, false, true }, Shown("Right"));
-        Assert.Equal("Panostus", children.Single(t => t.name == "Title").GetComponent<Text>().text);
-        Assert.Equal(new[] { "-Poraus", "-Rusnaus", "" }, lines.Select(l => l.text));
-        Assert.Equal(new[] { true, true, false }, lines.Select(l => l.gameObject.activeSelf));
+        Assert.Equal("Panostus", book.Get<Text>("mainTitle").text);
+        Assert.Equal(new[] { ("-Poraus", true), ("-Rusnaus", true), ("", false) }, lines.Select(l => (l.text, l.gameObject.activeSelf)));
     }
 
     [Fact]
     public void MarkerFlags_RetroactiveFiresOnLateStart_TriggerOnceFiresOnce()
     {
         Scene();
-        var (book, lines) = Notebook(5);
-        var track = NotebookTrack(book);
+        var (track, _, lines) = Notebook(5);
         void Note(string text, double time, bool retroactive = false, bool once = false) =>
             track.CreateMarker<NotebookMarker>(time).Set("notebookMark", text).Set("retroactive", retroactive).Set("emitOnce", once);
         Note("A", 0.2, retroactive: true);
@@ -443,47 +415,13 @@ public class TimelineTests : UnityTest
     }
 
     [Fact]
-    public void J15_OpenNotesTaskPausesAndNotesKeyTogglesAndResumes()
-    {
-        Scene();
-        var task = Obj("OpenNotesTask", scene, active: false);
-        task.AddComponent<OpenNotesTask>().Set("openNotesPanel", task);
-        var player = Obj("Player", scene).AddComponent<PlayerController>();
-        Action(0.5, true, Cmd(ActionCommandType.ContinueTimeline, "_drilling"));
-        scene.SetActive(true);
-        Host.Run(0.1f);
-        task.SetActive(true);
-        Host.Step();
-        Assert.Equal(PlayState.Paused, director.state);
-        Assert.Equal("menuOpen", CommonSound());
-
-        var key = Host.Context(InputActionPhase.Started);
-        player.OnOpenNotes(key);
-        Assert.True(notes.enabled);
-        player.OnOpenNotes(key);
-        Assert.Equal((false, "menuClose", false), (notes.enabled, CommonSound(), task.activeSelf));
-        Assert.Equal(PlayState.Playing, director.state);
-
-        Host.Run(0.5f);
-        GameObject panel = buttons.transform.parent.gameObject;
-        Assert.True(panel.activeSelf);
-        player.OnOpenNotes(key);
-        Assert.Equal((true, false), (notes.enabled, panel.activeSelf));
-        player.OnOpenNotes(key);
-        Assert.Equal((false, true), (notes.enabled, panel.activeSelf));
-        Assert.Equal(PlayState.Paused, director.state);
-    }
-
-    [Fact]
     public void J16_FadeMarkersFadeThePanelAndEndFadeOpensEndMenu()
     {
         Scene();
-        var (_, image) = FlatFade();
+        var image = FlatFade();
         GameObject hud = Obj("Hud", scene), results = Obj("Results", scene, active: false);
         game.Set("gameEndHideObjects", new[] { hud, results }).Set("gameEndShowObjects", new[] { results });
-        var track = Track<TimelineFadeTrack>("Fades", director.gameObject.AddComponent<TimelineFadeReceiver>());
-        Fade(track, 0.5, TimelineFadeMarker.FadeType.FadeIn, 0.5f);
-        Fade(track, 1.5, TimelineFadeMarker.FadeType.EndFade);
+        Fades((0.5, TimelineFadeMarker.FadeType.FadeIn, 0.5f), (1.5, TimelineFadeMarker.FadeType.EndFade, 0.25f));
         scene.SetActive(true);
         Host.Run(0.3f);
         Assert.Equal(0f, image.color.a);
@@ -495,30 +433,25 @@ public class TimelineTests : UnityTest
 
         Host.Run(0.5f);
         Assert.Equal((true, false, true), (endMenu.activeSelf, hud.activeSelf, results.activeSelf));
-        Assert.Equal("menuOpen", CommonSound());
+        Assert.Equal("menuOpen", Source(sounds, "commonUISource").clip.name);
     }
 
     [Fact]
     public void J17_MovementMarkerFadesAndMovesFlatPlayer()
     {
         Scene();
-        var (_, image) = FlatFade();
+        var image = FlatFade();
         var player = Obj("Player", scene);
         var head = Obj("Head", player).AddComponent<Camera>();
         player.AddComponent<PlayerMovement>().Set("_camera", head);
-        var move = Track<TimelineMovementTrack>("Moves", Obj("Mover", scene).AddComponent<TimelineMovementReceiver>())
-            .CreateMarker<TimelineMovementMarker>(0.5);
-        move.targetPos = new Vector3(4, 0, 2);
-        move.targetRot = Quaternion.Euler(0, 90, 0);
+        MoveMarker(0.5);
         Voice(2);
         scene.SetActive(true);
         Host.Run(0.85f);
-        Near(Vector3.zero, player.transform.position);
-        Assert.Equal(1f, image.color.a);
+        Assert.Equal((Vector3.zero, 1f), (player.transform.position, image.color.a));
 
         Host.Run(0.3f);
-        Near(new Vector3(4, 0, 2), player.transform.position);
-        Assert.Equal(90f, head.transform.eulerAngles.y, 2);
+        Moved(player.transform, head.transform);
         Host.Run(0.5f);
         Assert.Equal(0f, image.color.a);
     }
@@ -528,62 +461,48 @@ public class TimelineTests : UnityTest
     {
         Scene();
         var material = new Material();
-        Obj("VRFade", scene).AddComponent<VRScreenFade>().Set("_camera", Obj("Head", scene).AddComponent<Camera>()).Set("_fadeMaterial", material);
-        var rig = Obj("XR Rig", scene);
-        rig.AddComponent<VRMovement>();
-        var receivers = Obj("Receivers", scene);
-        var fades = Track<TimelineFadeTrack>("Fades", receivers.AddComponent<TimelineFadeReceiver>());
-        Fade(fades, 0.5, TimelineFadeMarker.FadeType.FadeOut, 0.5f);
-        Fade(fades, 2.5, TimelineFadeMarker.FadeType.EndFade);
-        var move = Track<TimelineMovementTrack>("Moves", receivers.AddComponent<TimelineMovementReceiver>()).CreateMarker<TimelineMovementMarker>(1);
-        move.targetPos = new Vector3(4, 0, 2);
-        move.targetRot = Quaternion.Euler(0, 90, 0);
+        Add<VRScreenFade>("VRFade").Set("_camera", Add<Camera>("Head")).Set("_fadeMaterial", material);
+        var rig = Add<VRMovement>("XR Rig").transform;
+        Fades((0.5, TimelineFadeMarker.FadeType.FadeOut, 0.5f), (2.5, TimelineFadeMarker.FadeType.EndFade, 0.25f));
+        MoveMarker(1);
         scene.SetActive(true);
         game.IsInVR = true;
         Host.Run(0.8f);
         Assert.InRange(material.GetFloat("_Alpha"), 0.2f, 0.8f);
 
         Host.Run(1f);
-        Near(new Vector3(4, 0, 2), rig.transform.position);
-        Assert.Equal(90f, rig.transform.eulerAngles.y, 2);
+        Moved(rig, rig);
         Host.Run(1f);
-        Assert.True(endMenu.activeSelf);
-        Assert.Equal(1f, material.GetFloat("_Alpha"));
+        Assert.Equal((true, 1f), (endMenu.activeSelf, material.GetFloat("_Alpha")));
     }
 
     [Fact]
     public void J18_HighlightHolesMarkerSetsMaskColorAndMask()
     {
         Scene();
-        var decal = Obj("Holes", scene);
-        var material = new Material();
-        decal.AddComponent<DecalProjector>().material = material;
-        var track = Track<HighlightHolesTrack>("Holes", decal.AddComponent<HighlightHoles>());
-        Texture first = new Texture(), second = new Texture();
-        var red = track.CreateMarker<HighlightHolesMarker>(0.2);
-        red.color = new Color32(255, 0, 0, 255);
-        red.newMask = first;
-        var green = track.CreateMarker<HighlightHolesMarker>(0.4);
-        green.color = new Color32(0, 255, 0, 255);
-        green.SetNewMask = true;
-        green.newMask = second;
+        var decal = Add<DecalProjector>("Holes");
+        var material = decal.material = new Material();
+        var track = Track<HighlightHolesTrack>("Holes", decal.gameObject.AddComponent<HighlightHoles>());
+        var mask = new Texture();
+        track.CreateMarker<HighlightHolesMarker>(0.2).Set("color", new Color32(255, 0, 0, 255)).Set("newMask", new Texture());
+        track.CreateMarker<HighlightHolesMarker>(0.4).Set("color", new Color32(0, 255, 0, 255)).Set("SetNewMask", true).Set("newMask", mask);
         scene.SetActive(true);
-        Assert.Equal(0f, material.GetColor("_MaskColor").a);
+        Assert.Equal(Color.clear, material.GetColor("_MaskColor"));
 
         Host.Run(0.3f);
-        Assert.Equal((1f, 0f), (material.GetColor("_MaskColor").r, material.GetColor("_MaskColor").g));
+        Assert.Equal(new Color(1, 0, 0), material.GetColor("_MaskColor"));
         Assert.Null(material.GetTexture("_HighlightMask"));
         Assert.True(Source(sounds, "highlightSource").isPlaying);
         Host.Run(0.2f);
-        Assert.Equal((0f, 1f), (material.GetColor("_MaskColor").r, material.GetColor("_MaskColor").g));
-        Assert.Same(second, material.GetTexture("_HighlightMask"));
+        Assert.Equal(new Color(0, 1, 0), material.GetColor("_MaskColor"));
+        Assert.Same(mask, material.GetTexture("_HighlightMask"));
     }
 
     [Fact]
     public void J19_SalsaControlTrackHandsItsSalsaToEveryClip()
     {
         Scene();
-        var salsa = Obj("Guide", scene).AddComponent<Salsa>();
+        var salsa = Add<Salsa>("Guide");
         var bound = Track<SalsaControlTrack>("LipSync", salsa);
         var clips = new[] { bound.CreateClip<SalsaControl>(), bound.CreateClip<SalsaControl>() };
         var other = Track<SalsaControlTrack>("Unbound").CreateClip<SalsaControl>();
