@@ -27,7 +27,8 @@ static class Program
         Say($"Scene {Scene()}; version {Find<VersionNumber>().GetComponent<Text>().text}; buttons: {Labels()}");
 
         Click("En");
-        Say($"English chosen: buttons {Labels()}; pref language = {PlayerPrefs.GetString("language")}");
+        Say($"English chosen: highlight on Fi {Named("FiHighlight").GetComponent<Image>().enabled}, on En {Named("EnHighlight").GetComponent<Image>().enabled}; " +
+            $"language {LocalizationManager.Instance.CurrentLanguage}, pref language = {PlayerPrefs.GetString("language")}");
 
         Click("Settings");
         Say($"Settings open: {Active("SettingsContainer")}, play menu open: {Active("PlayMenuContainer")}");
@@ -37,7 +38,7 @@ static class Program
         Say($"Music slider at {music.value}: mixer Music = {db:F2} dB, saved {PlayerPrefs.GetFloat("Music")}");
 
         Click("Play");
-        Say($"Play menu: {Labels(GameObject.FindObjectsOfType<Transform>().First(t => t.name == "PlayMenuContainer").gameObject)}");
+        Say($"Play menu: {Labels(Named("PlayMenuContainer"))}");
         Click("Training");
         Host.Step();
         Say($"Scene {Scene()}; task {GameManager.Instance.GetCurrentTaskName()}");
@@ -73,6 +74,7 @@ static class Program
     static void Say(string line) => Console.WriteLine("> " + line);
     static string Scene() => SceneManager.GetActiveScene().name;
     static T Find<T>(bool inactive = false) where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>(inactive);
+    static GameObject Named(string name) => GameObject.FindObjectsOfType<Transform>(true).First(t => t.name == name).gameObject;
     static bool Active(string name) => GameObject.FindObjectsOfType<Transform>(true).Any(t => t.name == name && t.gameObject.activeInHierarchy);
 
     static string Labels(GameObject under = null) => string.Join(", ",
