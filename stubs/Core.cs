@@ -137,7 +137,6 @@ namespace UnityEngine
         }
 
         public bool CompareTag(string value) => tag == value;
-        internal override string GetName() => base.GetName();
     }
 
     public class Component : Object

@@ -245,12 +245,12 @@ namespace UnityEngine.Playables
                     PlayableNode node = run.mixer.inputs[i];
                     if (on && node != null) playing.Add(node);
                     if (on && !run.active[i] && node?.behaviour is PlayableBehaviour b)
-                        Guard(() => b.OnBehaviourPlay(new Playable { _node = node }, default));
+                        Host.Guard(() => b.OnBehaviourPlay(new Playable { _node = node }, default));
                     run.active[i] = on;
                 }
                 foreach (PlayableNode node in playing.Append(run.mixer))
                     if (node.behaviour is PlayableBehaviour b)
-                        Guard(() => b.ProcessFrame(new Playable { _node = node }, default, binding));
+                        Host.Guard(() => b.ProcessFrame(new Playable { _node = node }, default, binding));
                 if (data.destroyed) return;
             }
             foreach (MarkerRun m in data.markers)
@@ -261,15 +261,9 @@ namespace UnityEngine.Playables
                 Object bound = GetGenericBinding(m.track);
                 GameObject target = bound is GameObject go ? go : bound is Component c && c != null ? c.gameObject : gameObject;
                 foreach (INotificationReceiver receiver in target.GetComponents<INotificationReceiver>())
-                    Guard(() => receiver.OnNotify(root, m.notification, null));
+                    Host.Guard(() => receiver.OnNotify(root, m.notification, null));
                 if (data.destroyed) return;
             }
-        }
-
-        static void Guard(Action action)
-        {
-            try { action(); }
-            catch (Exception e) { Host.ReportException(e); }
         }
     }
 }

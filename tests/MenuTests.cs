@@ -30,7 +30,6 @@ public class MenuTests : UnityTest
         Host.RegisterScene("MainMenu", () => Obj("MainMenu").SetActive(true));
     }
 
-    static T Add<T>(GameObject parent, string name, bool active = true) where T : Component => Obj(name, parent, active).AddComponent<T>();
     static Button Btn(GameObject parent, string name, UnityEngine.Events.UnityAction click)
     {
         var b = Add<Button>(parent, name);

@@ -72,7 +72,6 @@ public class PlayerTests : UnityTest
         if (paused) Timeline.PauseTimeline();
     }
 
-    static T Add<T>(GameObject parent, string name, bool active = true) where T : Component => Obj(name, parent, active).AddComponent<T>();
 
     static GameObject Box(GameObject parent, string name, Vector3 position, int layer = 7)
     {

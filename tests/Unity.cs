@@ -45,6 +45,9 @@ public abstract class UnityTest : IDisposable
         return go;
     }
 
+    /// <summary>A new child object with the component.</summary>
+    protected static T Add<T>(GameObject parent, string name, bool active = true) where T : Component => Obj(name, parent, active).AddComponent<T>();
+
     protected static AudioClip Clip(string name, float seconds = 1f) => AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false);
 
     /// <summary>UISoundManager with its own AudioSource for each channel, active at once.</summary>
