@@ -121,6 +121,7 @@ static class Program
     {
         var source = go.AddComponent<AudioSource>();
         source.clip = AudioClip.Create(clip, 22050, 1, 44100, false);
+        source.playOnAwake = false;
         return source;
     }
 
@@ -225,7 +226,6 @@ static class Program
         Add<ScreenFade2D>(Obj("Fade", canvas)).gameObject.AddComponent<Image>();
         var subtitle = Obj("Subtitle", canvas).AddComponent<Text>();
         Host.SetField(GameManager.FindObjectOfType<GameManager>(true), "gameEndHideObjects", new[] { subtitle.gameObject });
-        Host.SetField(GameManager.FindObjectOfType<GameManager>(true), "gameEndShowObjects", new GameObject[0]);
 
         var panel = Obj("DialoguePanel", canvas, false);
         var template = Obj("Choice", panel, false);
@@ -277,7 +277,7 @@ static class Program
         playable.SetGenericBinding(actions, Obj("ActionReceiver", scene).AddComponent<ActionReceiver>());
         playable.SetGenericBinding(noteTrack, Add<NotebookReceiver>(Obj("NotebookReceiver", scene), "notebook", notes.GetComponent<Notes>()));
         playable.SetGenericBinding(timeline.GetRootTracks().Last(), Obj("FadeReceiver", scene).AddComponent<TimelineFadeReceiver>());
-        var teleports = Add<TeleportManager>(Obj("TeleportManager", scene), "teleportList", new GameObject[0]);
+        var teleports = Obj("TeleportManager", scene).AddComponent<TeleportManager>();
         Add<TimelineManager>(director, "currentDirector", playable, "directorList", new[] { playable }, "teleportManager", teleports);
         director.AddComponent<LocalizationMute>();
         scene.SetActive(true);

@@ -126,6 +126,7 @@ public class PlayerMovement : MonoBehaviour
         transform.position = targetPos;
         transform.rotation = targetRot;
         CameraTransform.rotation = transform.rotation;
+        _cameraAngles.x = transform.eulerAngles.y;
         yield return new WaitForSeconds(0.25f);
         _screenFade.FadeOut();
         yield return new WaitForSeconds(.5f);

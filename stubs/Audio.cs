@@ -21,7 +21,8 @@ namespace UnityEngine
     public class AudioSource : AudioBehaviour
     {
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
+        private float _volume = 1f;
+        public float volume { get => _volume; set => _volume = Mathf.Clamp01(value); }
         public float pitch { get; set; } = 1f;
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
@@ -42,6 +43,12 @@ namespace UnityEngine
         /// <summary>True from Play or PlayScheduled (before a scheduled start too, as in Unity) until
         /// the clip's length has passed since its start, or Stop; false while paused.</summary>
         public bool isPlaying => _playing && !_paused && (loop || AudioSettings.dspTime < _start + _length);
+
+        /// <summary>With playOnAwake and a clip, the source plays whenever it becomes enabled.</summary>
+        internal override void EngineEnable()
+        {
+            if (playOnAwake && clip != null) Play();
+        }
 
         public void Play() => PlayScheduled(AudioSettings.dspTime);
         /// <summary>Starts the clip at the given dspTime; a play still pending or sounding is replaced.</summary>

@@ -92,6 +92,7 @@ namespace UnityEngine
             c._gameObject = this;
             _components.Add(c);
             Host.Register(c);
+            Cloner.FillSerialized(c);
             if (activeInHierarchy) Lifecycle.Activate(c);
             return c;
         }
@@ -177,6 +178,8 @@ namespace UnityEngine
             }
         }
         public bool isActiveAndEnabled => _enabled && _gameObject != null && _gameObject.activeInHierarchy;
+        /// <summary>What an engine component does when it becomes enabled (an AudioSource's playOnAwake).</summary>
+        internal virtual void EngineEnable() { }
     }
 
     public class MonoBehaviour : Behaviour
@@ -395,6 +398,7 @@ namespace UnityEngine
         internal static void Enable(Behaviour b)
         {
             b._onEnableCalled = true;
+            b.EngineEnable();
             Call(b, "OnEnable");
         }
 

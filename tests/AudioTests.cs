@@ -321,15 +321,16 @@ public class AudioTests : UnityTest
     public void J38_MachineSoundsFollowRevsReverseAndButtons()
     {
         var go = Obj("Machine");
-        AudioSource Src() { var s = go.AddComponent<AudioSource>(); s.clip = Clip("c"); return s; }
+        AudioSource Src(bool loopFromLoad = false) { var s = go.AddComponent<AudioSource>(); s.clip = Clip("c"); s.playOnAwake = s.loop = loopFromLoad; return s; }
         var engine = go.AddComponent<EngineSounds>();
-        AudioSource idle = engine.idleSource = Src(), revs = engine.revsSource = Src();
+        AudioSource idle = engine.idleSource = Src(true), revs = engine.revsSource = Src(true);
         var alarm = go.AddComponent<ReverseAlarmSound>();
-        var siren = alarm.alarmSource = Src();
+        var siren = alarm.alarmSource = Src(true);
         var m = go.AddComponent<UtilityMotorSounds>();
         AudioSource motor = m.motorLoopSource = Src(), motorStop = m.motorStopSource = Src(), drill = m.drillLoopSource = Src(), drillStop = m.drillStopSource = Src();
         go.SetActive(true);
         Host.Step();
+        Assert.True(idle.isPlaying && revs.isPlaying && siren.isPlaying && !motor.isPlaying);
         alarm.reverse = true;
         Host.PressButton("Jump");
         Host.PressButton("Fire1");
@@ -341,10 +342,10 @@ public class AudioTests : UnityTest
         Host.Step();
         Assert.True(!drill.isPlaying && drillStop.isPlaying);
 
-        engine.revs = 0.5f;
+        engine.revs = 0.8f;
         Host.PressButton("Jump");
         Host.Step();
-        Assert.Equal((1.5f, 1.5f, 1f, false, false), (idle.pitch, revs.pitch, revs.volume, revs.mute, siren.mute));
+        Assert.Equal((1.8f, 1.8f, 1f, false, false), (idle.pitch, revs.pitch, revs.volume, revs.mute, siren.mute));
         Assert.True(motor.isPlaying);
         Host.ReleaseButton("Jump");
         Host.Step();

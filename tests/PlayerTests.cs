@@ -92,7 +92,7 @@ public class PlayerTests : UnityTest
     static InteractableObject AddInteraction(GameObject go, Action onInteract)
     {
         var io = go.AddComponent<InteractableObject>();
-        (io.InteractionEvents = new()).AddListener(() => onInteract?.Invoke());
+        io.InteractionEvents.AddListener(() => onInteract?.Invoke());
         return io;
     }
 
@@ -149,6 +149,8 @@ public class PlayerTests : UnityTest
         Host.Run(1f);
         Near(target.position, Movement.transform.position);
         Turned(target.rotation, Camera.transform.rotation);
+        Look(-1, 0);
+        Turned(Quaternion.Euler(0, 89, 0), Camera.transform.rotation);
         Assert.Equal(0f, Fade.color.a, 2);
         Assert.True(Playing && !point.activeSelf && interactions == 0);
     }
@@ -181,7 +183,7 @@ public class PlayerTests : UnityTest
         var io = Interactable("Valve", new Vector3(0, 0, 10), () => valve++);
         Load(paused: true);
         Click();
-        Host.Step();
+        Host.Step(Time.fixedDeltaTime);
         Near(new Vector3(0, 0, 1), Movement.transform.position);
         Host.Run(0.1f);
         Near(new Vector3(0, 0, 5), Movement.transform.position);
@@ -211,7 +213,7 @@ public class PlayerTests : UnityTest
         Movement.UseAltMouseLook = true;
         Look(30, 0);
         Point(1919, 540);
-        Host.Run(2f / 60);
+        Host.Step(2 * Time.fixedDeltaTime);
         Turned(Quaternion.Euler(0, 10, 0), Camera.transform.rotation);
         Movement._lockMovement = true;
         Host.Step();
@@ -388,7 +390,7 @@ public class PlayerTests : UnityTest
         Assert.False(Common != null || Playing);
         Hand.transform.localPosition = new Vector3(0.3f, 1.2f, 0.4f);
         radio.IsActive = true;
-        Host.Step();
+        Host.Step(Time.fixedDeltaTime);
         Near(Hand.transform.position, radio.transform.position);
         Assert.Equal(0, material.GetInt("_Highlighted"));
         Host.Perform(Grip);
@@ -477,7 +479,7 @@ public class PlayerTests : UnityTest
         Assert.Equal(12, tunnel.transform.childCount);
         Near(new Vector3(50, 0, 0), tunnel.transform.GetChild(11).position);
         shake.AddCameraShake(0.5f);
-        Host.Step();
+        Host.Step(Time.fixedDeltaTime);
         Near(new Vector3(45, 0, 0), piece.position);
         Near(new Vector3(4.95f, 0, 0), tunnel.transform.GetChild(2).position);
         Assert.NotEqual(eye, shake.transform.position);

@@ -34,7 +34,7 @@ public class TimelineTests : UnityTest
         sounds = Sounds();
         foreach (string source in new[] { "highlightSource", "dialogueActionSource" }) Source(sounds, source).clip = Clip(source);
         scene = Obj("Scene");
-        game = Add<GameManager>("GameManager").Set("gameEndHideObjects", new GameObject[0]).Set("gameEndShowObjects", new GameObject[0]);
+        game = Add<GameManager>("GameManager");
         var ui = Obj("PlayerUI", scene);
         var panel = Obj("Panel", ui, active: false);
         buttons = Obj("Buttons", panel);
