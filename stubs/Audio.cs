@@ -3,6 +3,7 @@
 // only keeps its settings and whether, by the DSP clock (the host's unscaled time), it plays.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -139,19 +140,9 @@ namespace UnityEngine.Audio
         }
 
         /// <summary>Reads the "- name: X" entries under exposedParameters in a .mixer file.</summary>
-        internal static AudioMixer FromFile(string path, string assetName)
-        {
-            var names = new List<string>();
-            bool inList = false;
-            foreach (string line in File.ReadAllLines(path))
-            {
-                string t = line.Trim();
-                if (t == "exposedParameters:") { inList = true; continue; }
-                if (inList && t.StartsWith("- name:")) names.Add(t.Substring(7).Trim());
-                else if (inList && t.Length > 0 && !t.StartsWith("-")) inList = false;
-            }
-            return new AudioMixer(names) { name = assetName };
-        }
+        internal static AudioMixer FromFile(string path, string assetName) =>
+            new AudioMixer(ProjectSettingsFile.List(File.ReadAllLines(path), "exposedParameters")
+                .Where(item => item.StartsWith("name:")).Select(item => item.Substring(5).Trim())) { name = assetName };
 
         /// <summary>Only exposed parameters are set; any other name answers false.</summary>
         public bool SetFloat(string name, float value)

@@ -427,7 +427,8 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Reads a plain "key: value" line from one of the ProjectSettings files beside the build.</summary>
+    /// <summary>Reads a plain "key: value" line, or a "- item" list, from one of the ProjectSettings files
+    /// beside the build (and the same plain YAML in a .mixer).</summary>
     internal static class ProjectSettingsFile
     {
         internal static string[] Lines(string file)
@@ -444,6 +445,22 @@ namespace UnityEngine
                 if (t.StartsWith(key + ":")) return t.Substring(key.Length + 1).Trim();
             }
             return null;
+        }
+
+        /// <summary>The items of the "- item" list under "key:"; blank lines go on, any other line ends it.</summary>
+        internal static List<string> List(IEnumerable<string> lines, string key)
+        {
+            var items = new List<string>();
+            bool inList = false;
+            foreach (string line in lines)
+            {
+                string t = line.Trim();
+                if (t == key + ":") { inList = true; continue; }
+                if (!inList || t.Length == 0) continue;
+                if (!t.StartsWith("-")) break;
+                items.Add(t.Substring(1).Trim());
+            }
+            return items;
         }
     }
 }

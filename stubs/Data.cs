@@ -57,7 +57,7 @@ namespace UnityEngine
     {
         /// <summary>The folder the prefs file is written to; tests and runs point it at a temporary one.</summary>
         public const string FolderVariable = "UNITY_STUB_PREFS_DIR";
-        static Dictionary<string, JsonElement> _loaded;
+        static bool _read;
         static readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
         static string FilePath => Path.Combine(Environment.GetEnvironmentVariable(FolderVariable) ?? Path.GetTempPath(), "playerprefs.json");
@@ -66,14 +66,10 @@ namespace UnityEngine
         {
             get
             {
-                if (_loaded == null)
-                {
-                    _loaded = File.Exists(FilePath)
-                        ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
-                        : new Dictionary<string, JsonElement>();
-                    foreach (var kv in _loaded)
+                if (!_read && File.Exists(FilePath))
+                    foreach (var kv in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)))
                         _values[kv.Key] = kv.Value.ValueKind == JsonValueKind.String ? kv.Value.GetString() : (object)kv.Value.GetSingle();
-                }
+                _read = true;
                 return _values;
             }
         }
@@ -90,7 +86,7 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
         }
         /// <summary>Forgets what is in memory, so the next read loads the saved file, as a new run does.</summary>
-        internal static void Unload() { _loaded = null; _values.Clear(); }
+        internal static void Unload() { _read = false; _values.Clear(); }
         static PlayerPrefs() => Host.OnReset += Unload;
     }
 
@@ -102,20 +98,7 @@ namespace UnityEngine
         public static implicit operator LayerMask(int intVal) => new LayerMask { _mask = intVal };
 
         /// <summary>The layers list of ProjectSettings/TagManager.asset, in order.</summary>
-        static List<string> Layers()
-        {
-            var layers = new List<string>();
-            bool inLayers = false;
-            foreach (string line in ProjectSettingsFile.Lines("TagManager.asset"))
-            {
-                string t = line.Trim();
-                if (t == "layers:") { inLayers = true; continue; }
-                if (!inLayers) continue;
-                if (!t.StartsWith("-")) break;
-                layers.Add(t.Substring(1).Trim());
-            }
-            return layers;
-        }
+        static List<string> Layers() => ProjectSettingsFile.List(ProjectSettingsFile.Lines("TagManager.asset"), "layers");
 
         public static int NameToLayer(string layerName) => Layers().IndexOf(layerName);
         public static string LayerToName(int layer) { var l = Layers(); return layer >= 0 && layer < l.Count ? l[layer] : ""; }
