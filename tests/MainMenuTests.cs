@@ -10,7 +10,6 @@ using Xunit;
 
 public class MainMenuTests : UnityTest
 {
-    static string CommonClip(Obdeto.UISoundManager s) => Source(s, "commonUISource").clip.name;
 
     MenuUI MainMenu(out GameObject play, out GameObject settings, out Canvas canvas, bool vr = false)
     {
@@ -31,15 +30,15 @@ public class MainMenuTests : UnityTest
     [Fact]
     public void J1_MainMenuSwapsContainersWithSoundsAndExitQuits()
     {
-        var sounds = Sounds();
+        Sounds();
         var menu = MainMenu(out var play, out var settings, out var canvas);
         Wire(menu.gameObject, menu.PlayButtonOnClicked).onClick.Invoke();
         Assert.True(play.activeSelf && !settings.activeSelf);
-        Assert.Equal("buttonClick", CommonClip(sounds));
+        Assert.Equal("buttonClick", Heard);
 
         Wire(menu.gameObject, menu.SettingsButtonOnClicked).onClick.Invoke();
         Assert.True(!play.activeSelf && settings.activeSelf);
-        Assert.Equal("menuOpen", CommonClip(sounds));
+        Assert.Equal("menuOpen", Heard);
         Assert.Equal(RenderMode.ScreenSpaceOverlay, canvas.renderMode);
 
         Assert.False(Host.QuitRequested);

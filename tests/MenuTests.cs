@@ -46,7 +46,6 @@ public class MenuTests : UnityTest
     }
     static InputAction.CallbackContext Key => Host.Context(InputActionPhase.Started);
     static string Active => SceneManager.GetActiveScene().name;
-    string Heard => Source(UISoundManager.instance, "commonUISource").clip?.name;
     bool Playing => director.state == PlayState.Playing;
     void Mark(Component owner, string field, bool active = false) => owner.Set(field, marks[field] = Obj(field, owner.gameObject, active));
     string Shown => string.Join(",", marks.Where(m => m.Value.activeSelf).Select(m => m.Key));

@@ -22,7 +22,6 @@ public class PlayerTests : UnityTest
     Material FadeMaterial = new();
     InputAction Position = new(), Trigger = new(), MenuButton = new(), Grip = new(), IngameMenu = new();
     bool Playing => Director.state == PlayState.Playing;
-    string Common => Source(SoundManager, "commonUISource").clip?.name;
     string Answer => Source(SoundManager, "answerSource").clip?.name;
 
     /// <summary>A training scene, inactive until Load: managers, a playing timeline, teleport points,
@@ -259,7 +258,7 @@ public class PlayerTests : UnityTest
         Assert.True(radio.IsActive && !Playing);
         button.localPosition = new Vector3(0, 0, 9);
         Click();
-        Assert.Equal((false, true, "buttonClick"), (radio.IsActive, Playing, Common));
+        Assert.Equal((false, true, "buttonClick"), (radio.IsActive, Playing, Heard));
         Timeline.PauseTimeline();
         Click();
         Assert.False(Playing);
@@ -373,9 +372,9 @@ public class PlayerTests : UnityTest
         Training(headset: true);
         Load();
         Host.Perform(MenuButton);
-        Assert.Equal((true, "menuOpen"), (Notes.enabled, Common));
+        Assert.Equal((true, "menuOpen"), (Notes.enabled, Heard));
         Host.Perform(MenuButton);
-        Assert.Equal((false, "menuClose"), (Notes.enabled, Common));
+        Assert.Equal((false, "menuClose"), (Notes.enabled, Heard));
         Host.Perform(IngameMenu);
         Assert.True(Menu.activeSelf);
     }
@@ -387,14 +386,14 @@ public class PlayerTests : UnityTest
         var radio = Radio(0, false, out var material, out _);
         Load(paused: true);
         Host.Perform(Grip);
-        Assert.False(Common != null || Playing);
+        Assert.False(Heard != null || Playing);
         Hand.transform.localPosition = new Vector3(0.3f, 1.2f, 0.4f);
         radio.IsActive = true;
         Host.Step(Time.fixedDeltaTime);
         Near(Hand.transform.position, radio.transform.position);
         Assert.Equal(0, material.GetInt("_Highlighted"));
         Host.Perform(Grip);
-        Assert.Equal((false, true, "buttonClick"), (radio.IsActive, Playing, Common));
+        Assert.Equal((false, true, "buttonClick"), (radio.IsActive, Playing, Heard));
     }
 
     [Fact]

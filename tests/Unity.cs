@@ -67,6 +67,8 @@ public abstract class UnityTest : IDisposable
     }
 
     protected static AudioSource Source(UISoundManager m, string field) => m.Get<AudioSource>(field);
+    /// <summary>The clip the sound manager's common UI source last got.</summary>
+    protected static string Heard => Source(UISoundManager.instance, "commonUISource").clip?.name;
 
     /// <summary>A button whose onClick the scene wires to the given call.</summary>
     protected static UnityEngine.UI.Button Wire(GameObject parent, UnityEngine.Events.UnityAction onClick)
