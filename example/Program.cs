@@ -194,16 +194,14 @@ static class Program
         GameObject Marker(string name) => Obj(name, q, false);
         var options = new[] { Label("Helmet", "Helmet"), Label("Cap", "Cap"), Label("Nothing", "Nothing") };
         var tq = q.AddComponent<TextExamQuestion>();
-        // As the question's comment asks, the options are wired to match its switch: the first
-        // (right) option selects index 2, the wrong ones 0 and 1.
-        int[] index = { 2, 0, 1 };
-        var buttons = options.Select((o, i) => { var b = o.gameObject.AddComponent<Button>(); b.onClick.AddListener(() => tq.SelectAnswer(index[i])); return b; }).ToArray();
+        // Option i selects index i; the first option is the right one.
+        var buttons = options.Select((o, i) => { var b = o.gameObject.AddComponent<Button>(); b.onClick.AddListener(() => tq.SelectAnswer(i)); return b; }).ToArray();
         Host.SetField(tq, "question", question);
         for (int i = 0; i < 3; i++)
         {
             Host.SetField(tq, "option" + (i + 1), options[i]);
             Host.SetField(tq, "button" + (i + 1), buttons[i]);
-            Host.SetField(tq, "select" + (index[i] + 1), Marker("Select" + (i + 1)));
+            Host.SetField(tq, "select" + (i + 1), Marker("Select" + (i + 1)));
         }
         foreach (string m in new[] { "correct1:Correct", "incorrect2:Incorrect2", "incorrect3:Incorrect3", "textAnswers:TextAnswers" })
             Host.SetField(tq, m.Split(':')[0], Marker(m.Split(':')[1]));

@@ -3,6 +3,17 @@ using UnityEngine;
 
 public class CameraShake : MonoBehaviour
 {
+    // Overlapping shakes share the position taken before the first of them, so the camera ends
+    // up back there.
+    private Vector3 _restPosition;
+    private int _runningShakes;
+
+    private void OnDisable()
+    {
+        // Deactivating the object stops its shake coroutines.
+        _runningShakes = 0;
+    }
+
     /// <summary>
     /// This function starts a coroutine to shake the position of the camera on all directions, this is used when the player is hit by an enemy
     /// </summary>
@@ -21,7 +32,11 @@ public class CameraShake : MonoBehaviour
         float currentIntensity = intensity;
         float divider = GameManager.Instance.IsInVR ? 150 : 100;
 
-        Vector3 pos = transform.position;
+        if (_runningShakes++ == 0)
+        {
+            _restPosition = transform.position;
+        }
+        Vector3 pos = _restPosition;
 
         // While loop that continuely moves the camera position by a small random amount until the shake has run out, I know its not the best way but it works
         while (currentIntensity >= 0)
@@ -32,6 +47,7 @@ public class CameraShake : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
         // Reset camrea position
+        _runningShakes--;
         transform.position = pos;
     }
 

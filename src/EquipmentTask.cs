@@ -99,8 +99,8 @@ public class EquipmentTask : MonoBehaviour, INotificationReceiver
                 _boots.SetActive(true);
                 break;
 
-            // Fall protection has no object to show, so this marker only pauses the timeline.
             case Equipment.FallProtection:
+                _fallprotection.SetActive(true);
                 break;
         }
     }

@@ -66,7 +66,7 @@ public class GameManager : MonoBehaviour
         List<UnityEngine.XR.XRDisplaySubsystem> displaySubsystems = new List<UnityEngine.XR.XRDisplaySubsystem>();
         SubsystemManager.GetInstances<UnityEngine.XR.XRDisplaySubsystem>(displaySubsystems);
 
-        if (displaySubsystems.Count > 0)
+        if (displaySubsystems.Exists(subsystem => subsystem.running))
         {
             return true;
         }

@@ -25,10 +25,10 @@ public class LineTrack : TrackAsset
         {
             LineClip lineClip = clip.asset as LineClip;
 
-            if (lineClip != null)
+            if (lineClip != null && lineClip.LineBehaviour.LineAudio != null)
             {
                 // Clip length is forced to the audio length each time the graph is built, so
-                // hand-set durations are overwritten. A clip with no audio assigned throws here.
+                // hand-set durations are overwritten. A clip with no audio assigned yet keeps its own.
                 clip.duration = lineClip.LineBehaviour.LineAudio.length;
             }
         }

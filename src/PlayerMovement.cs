@@ -106,7 +106,7 @@ public class PlayerMovement : MonoBehaviour
         }
 
         // if the position is reached stop the movement
-        if (Vector3.Distance(transform.position, _targetPos) < 0.1f)
+        if (_isTeleporting && Vector3.Distance(transform.position, _targetPos) < 0.1f)
         {
             transform.position = _targetPos;
             _isTeleporting = false;
@@ -127,6 +127,7 @@ public class PlayerMovement : MonoBehaviour
         transform.rotation = targetRot;
         CameraTransform.rotation = transform.rotation;
         _cameraAngles.x = transform.eulerAngles.y;
+        _cameraAngles.y = Mathf.DeltaAngle(0, transform.eulerAngles.x);
         yield return new WaitForSeconds(0.25f);
         _screenFade.FadeOut();
         yield return new WaitForSeconds(.5f);

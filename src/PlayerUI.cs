@@ -107,10 +107,11 @@ public class PlayerUI : MonoBehaviour
 
     public void SetVRPosition()
 	{
-        // Clearing x and z of the quaternion keeps mostly the yaw, so the panel is placed level
-        // even when the head tilts.
+        // Clearing x and z of the quaternion and normalizing it keeps the yaw, so the panel is
+        // placed level even when the head tilts.
         Quaternion rotation = _cameraTransform.rotation;
         rotation.x = rotation.z = 0;
+        rotation.Normalize();
 
         // Places the panel 2.5 metres ahead, at the same height as the eyes, facing away from the
         // camera.

@@ -20,7 +20,7 @@ public class SignTask : MonoBehaviour
         {
             if (!_completed)
             {
-                _taskObjs[i].GetComponent<InteractableObject>().enabled = false;
+                _taskObjs[i].GetComponent<InteractableObject>().enabled = _isActive;
             }
             else
             {

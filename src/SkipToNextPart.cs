@@ -27,7 +27,7 @@ public class SkipToNextPart : MonoBehaviour
             {
                 foreach (TimelineClip clip in t.GetClips())
                 {
-                    if (director.time <= clip.end)
+                    if (director.time < clip.end)
                     {
                         director.time = clip.end;
                         return;

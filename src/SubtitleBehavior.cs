@@ -21,8 +21,12 @@ public class SubtitleBehavior : PlayableBehaviour
 
     public override void ProcessFrame(Playable playable, FrameData info, object playerData)
     {
-        // The track binding must be a Text; a missing binding makes the write throw.
+        // Returns early when the track has no Text bound, as the mixer does.
         Text text = playerData as Text;
+        if (!text)
+        {
+            return;
+        }
         text.text = _subtitleText;
     }
 }

@@ -66,8 +66,7 @@ public class TextExamQuestion : ExamQuestion
         select3.SetActive(false);
 
         // correct1 is shown in every handled case, and with no answer all three markers appear.
-        // The incorrect markers shown for 0 and 1 are fixed by this switch, so keep them matched
-        // to how the options are wired.
+        // For 1 and 2, the matching incorrect marker is added.
         switch (_selectedInt)
         {
             case -1:
@@ -77,14 +76,14 @@ public class TextExamQuestion : ExamQuestion
                 break;
             case 0:
                 correct1.SetActive(true);
-                incorrect2.SetActive(true);
                 break;
             case 1:
                 correct1.SetActive(true);
-                incorrect3.SetActive(true);
+                incorrect2.SetActive(true);
                 break;
             case 2:
                 correct1.SetActive(true);
+                incorrect3.SetActive(true);
                 break;
             default:
                 break;

@@ -12,8 +12,9 @@ public class UtilityMotorSounds : MonoBehaviour
         // Reads revs from the EngineSounds on this same object every frame.
         revs = GetComponent<EngineSounds>().revs;
 
-        // Jump controls the motor sounds only while the engine has revs.
-        if (revs > 0)
+        // Jump starts the motor only while the engine has revs; a running motor stops on release
+        // whatever the revs.
+        if (revs > 0 || motorLoopSource.isPlaying)
         {
             if (Input.GetButtonDown("Jump") && !motorLoopSource.isPlaying)
             {

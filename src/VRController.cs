@@ -34,6 +34,20 @@ public class VRController : MonoBehaviour
         _controller.GripButtonAction.action.performed += OnGripButton;
         _controller.IngameMenuAction.action.performed += OnIngameMenu;
     }
+
+    private void OnDestroy()
+    {
+        // The input actions outlive this controller, so its handlers come off them. The controller
+        // component may already be destroyed, and Start may not have run.
+        if (_controller is null) { return; }
+
+        _controller.PositionAction.action.performed -= OnPosition;
+        _controller.RotationAction.action.performed -= OnRotation;
+        _controller.TriggerAction.action.performed -= OnTrigger;
+        _controller.MenuAction.action.performed -= OnOpenNotes;
+        _controller.GripButtonAction.action.performed -= OnGripButton;
+        _controller.IngameMenuAction.action.performed -= OnIngameMenu;
+    }
  
     //When The Controller Moves, Get that input and move the withd of the device
     private void OnPosition(InputAction.CallbackContext value)
@@ -157,6 +171,6 @@ public class VRController : MonoBehaviour
         InputDevice device = InputDevices.GetDeviceAtXRNode(inputSource);
         float clampedAmp = Mathf.Clamp(amplitude, 0, 1);
 
-        device.SendHapticImpulse(1u, clampedAmp, duration);
+        device.SendHapticImpulse(0u, clampedAmp, duration);
     }
 }

@@ -85,11 +85,14 @@ public class VRScreenFade : MonoBehaviour
 
     public void FadeIn()
     {
+        // A new fade replaces one still running.
+        StopAllCoroutines();
         StartCoroutine(Fade(0, 1));
     }
 
     public void FadeOut()
     {
+        StopAllCoroutines();
         StartCoroutine(Fade(1, 0));
     }
 
@@ -111,11 +114,13 @@ public class VRScreenFade : MonoBehaviour
 
     public void FadeIn(float time)
     {
+        StopAllCoroutines();
         StartCoroutine(Fade(0, 1, time));
     }
 
     public void FadeOut(float time)
     {
+        StopAllCoroutines();
         StartCoroutine(Fade(1, 0, time));
     }
 }

@@ -95,10 +95,10 @@ namespace UnityEngine.XR
         static XRSettings() => Host.OnReset += () => enabled = false;
     }
 
-    /// <summary>A headset's display; one is running while the host says a headset is present.</summary>
+    /// <summary>The display of enabled XR; it is running while the host says a headset is present.</summary>
     public class XRDisplaySubsystem : ISubsystem
     {
-        public bool running => true;
+        public bool running { get; internal set; }
     }
 
     /// <summary>The device at an XR node; its haptic impulses are recorded for the host.</summary>

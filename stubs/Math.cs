@@ -167,6 +167,8 @@ namespace UnityEngine
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
 
+        public void Normalize() => this = Normalized(this);
+
         static Quaternion Normalized(Quaternion q)
         {
             float m = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
@@ -230,6 +232,12 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
+        /// <summary>The shortest signed angle from current to target, in -180..180 degrees.</summary>
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = ((target - current) % 360f + 360f) % 360f;
+            return delta > 180f ? delta - 360f : delta;
+        }
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Log10(float f) => (float)Math.Log10(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);

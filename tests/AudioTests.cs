@@ -139,6 +139,9 @@ public class AudioTests : UnityTest
             Assert.InRange(Host.PlayStart(sources[i]), now + i, now + i + 0.1);
             Assert.True(sources[i].isPlaying);
         }
+        fx.PlaySoundEffect(Effect(Obj("Three"), layers: 3).preset);
+        Host.Step();
+        Assert.Equal(3, go.GetComponents<AudioSource>().Count(s => s.isPlaying));
     }
 
     [Fact]
@@ -287,15 +290,16 @@ public class AudioTests : UnityTest
     public void StemsAlternateTheirTwoSourcesLoopByLoopAndOneShotNodesStop()
     {
         var music = Obj("Music").AddComponent<MusicManager>();
-        MusicStem looping = Stem(music, 0), once = Stem(music, 0, dontLoop: true);
+        MusicStem looping = Stem(music, 0), once = Stem(music, 0, dontLoop: true), twin = Object.Instantiate(once, once.transform.parent);
         music.gameObject.SetActive(true);
         Host.Step();
         Host.Run(2f);
         Assert.Equal((1.0, 3.0), (Host.PlayStart(Sources(looping)[0]), Host.PlayStart(Sources(looping)[1])));
         Host.Run(2f);
         Assert.Equal(5.0, Host.PlayStart(Sources(looping)[0]));
-        Assert.False(once.playing);
+        Assert.False(once.playing || twin.playing);
         Assert.False(Sources(once)[1].isPlaying);
+        Assert.Equal(1.0, Host.PlayStart(Sources(twin)[0]));
     }
 
     [Fact]

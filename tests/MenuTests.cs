@@ -260,7 +260,7 @@ public class MenuTests : UnityTest
         Assert.Equal("buttonClick", Click("T2"));
         Assert.Equal("select2,Check", Shown);
         Click("Check");
-        Assert.Equal("correct1,incorrect3,imgCorrect,imgIncorrect1,imgIncorrect2", Shown);
+        Assert.Equal("correct1,incorrect2,imgCorrect,imgIncorrect1,imgIncorrect2", Shown);
         Click("Next");
         Host.Run(3 / 60f);
         Assert.Equal("Check", Shown);
@@ -348,7 +348,7 @@ public class MenuTests : UnityTest
             .Set("_outline", outline).Set("containerTransform", bubble.transform);
         Host.Step();
         string State() => $"{ui.transform.localScale.x} {bubble.transform.position} {ui.GetComponent<Canvas>().renderMode} {bubble.GetComponent<Canvas>().renderMode} {outline.enabled} {subtitles.enabled} {icon.enabled}";
-        Assert.Equal("(2.50, 1.70, 0.00)", ui.transform.position.ToString());
+        Assert.True(Vector3.Distance(new Vector3(2.5f, 1.7f, 0), ui.transform.position) < 0.005f);
         Assert.Equal("0.002 (0.00, 2.75, 3.00) WorldSpace WorldSpace True False False", State());
         GameManager.Instance.IsInVR = false;
         Host.Step();

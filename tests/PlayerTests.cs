@@ -144,6 +144,7 @@ public class PlayerTests : UnityTest
         Load(paused: true);
         Click();
         Host.Run(0.3f);
+        Look(0, 10);
         Assert.Equal(1f, Fade.color.a, 2);
         Host.Run(1f);
         Near(target.position, Movement.transform.position);
@@ -267,10 +268,11 @@ public class PlayerTests : UnityTest
     [Fact]
     public void J25_CorrectSignCompletesOnlyWhileActiveAndSlidesToTheTarget()
     {
+        SignTask sign = null;
         Training();
-        GameObject right = Interactable("Right", new Vector3(-1, 0, 4)).gameObject, wrong = Interactable("Wrong", new Vector3(1, 0, 4)).gameObject;
+        GameObject right = Interactable("Right", new Vector3(0, 0, 4), () => sign.Correct()).gameObject, wrong = Interactable("Wrong", new Vector3(1, 0, 4)).gameObject;
         var board = At(Root, "Board", new Vector3(0, 1, 3), Quaternion.Euler(0, 180, 0));
-        var sign = Add<SignTask>(Root, "Signs").Set("_targetTransform", board).Set("_taskObjs", new[] { right, wrong });
+        sign = Add<SignTask>(Root, "Signs").Set("_targetTransform", board).Set("_taskObjs", new[] { right, wrong });
         Load(paused: true);
         sign.Incorrect();
         Assert.Equal("wrongAnswer", Answer);
@@ -278,7 +280,8 @@ public class PlayerTests : UnityTest
         Host.Step();
         Assert.False(Playing || !wrong.activeSelf);
         sign.IsActive = true;
-        sign.Correct();
+        Host.Step();
+        Click();
         Assert.Equal((true, "rightAnswer"), (Playing, Answer));
         Host.Run(3f);
         Assert.False(wrong.activeSelf);
@@ -345,6 +348,7 @@ public class PlayerTests : UnityTest
     public void WithoutAHeadsetTheFlatPlayerIsChosen()
     {
         Training();
+        Host.SetHeadset(false, xrEnabled: true);
         Load();
         Assert.True(!GameManager.Instance.IsInVR && !Rig.gameObject.activeSelf && Controller.gameObject.activeSelf && Sfx.transform.parent == Controller.transform);
     }
@@ -377,6 +381,10 @@ public class PlayerTests : UnityTest
         Assert.Equal((false, "menuClose"), (Notes.enabled, Heard));
         Host.Perform(IngameMenu);
         Assert.True(Menu.activeSelf);
+        UnityEngine.Object.Destroy(Hand.gameObject);
+        Host.Step();
+        Host.Perform(MenuButton);
+        Assert.False(Notes.enabled);
     }
 
     [Fact]
@@ -403,7 +411,7 @@ public class PlayerTests : UnityTest
         var shake = Add<CameraShake>(Root, "Shake");
         Load();
         shake.AddControllerShake();
-        Assert.Equal(new[] { (1u, 1f, 0.25f) }, Host.Haptics(XRNode.RightHand));
+        Assert.Equal(new[] { (0u, 1f, 0.25f) }, Host.Haptics(XRNode.RightHand));
         Assert.Empty(Host.Haptics(XRNode.LeftHand));
     }
 
@@ -483,6 +491,7 @@ public class PlayerTests : UnityTest
         Near(new Vector3(4.95f, 0, 0), tunnel.transform.GetChild(2).position);
         Assert.NotEqual(eye, shake.transform.position);
         Near(eye, shake.transform.position);
+        shake.AddCameraShake(0.5f);
         Host.Run(1f);
         Assert.Equal(eye, shake.transform.position);
     }

@@ -238,6 +238,7 @@ public class TimelineTests : UnityTest
         var lines = Track<LineTrack>("Lines");
         var line = lines.CreateClip<LineClip>();
         ((LineClip)line.asset).LineBehaviour.LineAudio = Clip("line", 2.5f);
+        lines.CreateClip<LineClip>();
         var mute = Add<MuteTrack>("MuteTrack");
         Assert.False(lines.muted);
         scene.SetActive(true);
@@ -287,18 +288,15 @@ public class TimelineTests : UnityTest
     }
 
     [Fact]
-    public void J10_SubtitleTrackWithoutTextLogsAndPlaysOn()
+    public void J10_SubtitleTrackWithoutTextPlaysOn()
     {
         Scene();
         Say(Track<SubtitleTrack>("Subtitles"), "Hei");
         scene.SetActive(true);
         Host.Run(0.5f);
 
-        Assert.NotEmpty(Host.Exceptions);
-        Assert.All(Host.Exceptions, e => Assert.IsType<NullReferenceException>(e));
         Assert.Equal(PlayState.Playing, director.state);
         Assert.True(director.time > 0.4);
-        Host.Exceptions.Clear();
     }
 
     [Fact]
@@ -357,8 +355,8 @@ public class TimelineTests : UnityTest
             g.layer = 7;
             return g.AddComponent<InteractableObject>().gameObject;
         }
-        GameObject helmet = Gear("Helmet"), gloves = Gear("Gloves");
-        var equipment = task.AddComponent<EquipmentTask>().Set("_helmet", helmet).Set("_gloves", gloves);
+        GameObject helmet = Gear("Helmet"), harness = Gear("Harness");
+        var equipment = task.AddComponent<EquipmentTask>().Set("_helmet", helmet).Set("_fallprotection", harness);
         var track = Track<EquipmentTrack>("Equipment", equipment);
         track.CreateMarker<EquipmentMarker>(0.2).equipment = Equipment.Helmet;
         track.CreateMarker<EquipmentMarker>(0.4).equipment = Equipment.FallProtection;
@@ -366,13 +364,13 @@ public class TimelineTests : UnityTest
         scene.SetActive(true);
         Host.Run(0.3f);
 
-        Assert.Equal((PlayState.Paused, true, false), (director.state, helmet.activeSelf, gloves.activeSelf));
+        Assert.Equal((PlayState.Paused, true, false), (director.state, helmet.activeSelf, harness.activeSelf));
         Assert.True(Source(sounds, "highlightSource").isPlaying);
         equipment.ContinueTimeline();
         Assert.Equal((PlayState.Playing, false), (director.state, helmet.activeSelf));
 
         Host.Run(0.2f);
-        Assert.Equal((PlayState.Paused, false, false), (director.state, helmet.activeSelf, gloves.activeSelf));
+        Assert.Equal((PlayState.Paused, false, true), (director.state, helmet.activeSelf, harness.activeSelf));
     }
 
     [Fact]

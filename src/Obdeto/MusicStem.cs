@@ -74,7 +74,7 @@ namespace Obdeto {
         /// queue it.
         /// </summary>
         public void PlayStem() {
-            if (playing) {
+            if (playing || (myNode.dontLoop && myNode.hasPlayed)) {
                 return;
             }
             toggle = 0;
@@ -83,8 +83,9 @@ namespace Obdeto {
         }
 
         public void Update() {
-            // A one-shot node stops all its stems once any of them has played.
-            if (myNode != null && myNode.dontLoop && myNode.hasPlayed) {
+            // A one-shot node stops each stem once that stem has played (toggle turns 1 at its first
+            // play); PlayStem does not start a played one-shot node again.
+            if (myNode != null && myNode.dontLoop && myNode.hasPlayed && toggle == 1) {
                 playing = false;
                 return;
             }

@@ -12,12 +12,12 @@ namespace Obdeto {
 
         private void Awake() {
             // Runs at Awake, so the preset must be assigned with layers set, or this throws.
-            Initialize(preset.layers.Length);
+            Initialize(preset.layers.Length, preset);
         }
 
-        private void Initialize(int sourcesCount) {
-            // Sources are built once; later calls return unless the array was first set to null.
-            if (sources != null) {
+        private void Initialize(int sourcesCount, SoundEffectPreset effect) {
+            // Sources are built once per layer count; an effect with another count rebuilds them.
+            if (sources != null && sources.Length == sourcesCount) {
                 return;
             }
 
@@ -36,11 +36,11 @@ namespace Obdeto {
                 sources[i] = gameObject.AddComponent<AudioSource>();
                 sources[i].playOnAwake = false;
                 sources[i].dopplerLevel = 0;
-                sources[i].spatialBlend = preset.layers[i].spatialBlend;
-                sources[i].spread = preset.layers[i].spread;
-                sources[i].minDistance = preset.layers[i].minDistance;
-                sources[i].maxDistance = preset.layers[i].maxDistance;
-                sources[i].outputAudioMixerGroup = preset.outputGroup;
+                sources[i].spatialBlend = effect.layers[i].spatialBlend;
+                sources[i].spread = effect.layers[i].spread;
+                sources[i].minDistance = effect.layers[i].minDistance;
+                sources[i].maxDistance = effect.layers[i].maxDistance;
+                sources[i].outputAudioMixerGroup = effect.outputGroup;
             }
         }
 
@@ -49,10 +49,9 @@ namespace Obdeto {
             if (effect == null)
                 effect = preset;
 
-            // Initialize returns early once sources exist, so a preset with another layer count
-            // keeps the old sources.
+            // A preset with another layer count gets sources of its own.
             if (sources == null || sources.Length != effect.layers.Length) {
-                Initialize(effect.layers.Length);
+                Initialize(effect.layers.Length, effect);
             }
 
             // With waitIfPlaying, a call while any layer still sounds is dropped instead of
@@ -61,8 +60,7 @@ namespace Obdeto {
                 return;
             }
 
-            // Loops over the preset's layers, not the given effect's; both need the same count.
-            for (int i = 0; i < preset.layers.Length; i++) {
+            for (int i = 0; i < effect.layers.Length; i++) {
                 sources[i].priority = effect.layers[i].priority;
                 // Random.Range with ints excludes the upper bound, so any clip can be picked; an
                 // empty clip array throws.
