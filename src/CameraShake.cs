@@ -57,7 +57,7 @@ public class CameraShake : MonoBehaviour
         VRController[] controllers = FindObjectsOfType<VRController>();
         foreach (VRController c in controllers)
         {
-            c.SendHapticImpuse(1f, 0.25f);
+            c.SendHapticImpulse(1f, 0.25f);
         }
     }
 }

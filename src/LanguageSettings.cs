@@ -43,7 +43,7 @@ public class LanguageSettings : MonoBehaviour
     public void FiButtonOnClicked()
     {
         UISoundManager.instance.PlayButtonClickSound();
-        LocalizationManager.Instance.ChangeLanguge(Language.fi);
+        LocalizationManager.Instance.ChangeLanguage(Language.fi);
       
         fiButtonHighlightImage.enabled = true;
         enButtonHighlightImage.enabled = false;
@@ -54,7 +54,7 @@ public class LanguageSettings : MonoBehaviour
     public void EnButtonOnClicked()
     {
         UISoundManager.instance.PlayButtonClickSound();
-        LocalizationManager.Instance.ChangeLanguge(Language.en);
+        LocalizationManager.Instance.ChangeLanguage(Language.en);
 
         fiButtonHighlightImage.enabled = false;
         enButtonHighlightImage.enabled = true;

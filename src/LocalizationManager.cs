@@ -222,7 +222,7 @@ public class LocalizationManager : MonoBehaviour
     /// Any language other than en loads the Finnish texts, but selectedLanguage still records the
     /// requested value for LineTrack muting.
     /// </summary>
-    public void ChangeLanguge(Language language)
+    public void ChangeLanguage(Language language)
     {
         string lang = "fi";
         if (language == Language.en)

@@ -5,7 +5,7 @@ using UnityEngine.Timeline;
 public class LocalizationMute : MonoBehaviour
 {
     PlayableDirector _playableDirector;
-    TimelineAsset _timelineAssset;
+    TimelineAsset _timelineAsset;
 
     // Start is called before the first frame update
     private void Start()
@@ -20,9 +20,9 @@ public class LocalizationMute : MonoBehaviour
 	public void MuteGroup()
 	{
 		_playableDirector = TimelineManager.Instance.CurrentDirector;
-        _timelineAssset = (TimelineAsset)_playableDirector.playableAsset;
+        _timelineAsset = (TimelineAsset)_playableDirector.playableAsset;
 
-		var trackAssets = _timelineAssset.GetRootTracks();
+		var trackAssets = _timelineAsset.GetRootTracks();
 
 		foreach (var item in trackAssets)
 		{

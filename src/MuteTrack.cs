@@ -8,7 +8,7 @@ using UnityEngine.Timeline;
 public class MuteTrack : MonoBehaviour
 {
     PlayableDirector _playableDirector;
-    TimelineAsset _timelineAssset;
+    TimelineAsset _timelineAsset;
 
     private void Awake()
     {
@@ -19,9 +19,9 @@ public class MuteTrack : MonoBehaviour
 
 	public void MuteGroup()
 	{
-        _timelineAssset = (TimelineAsset)_playableDirector.playableAsset;
+        _timelineAsset = (TimelineAsset)_playableDirector.playableAsset;
 
-        var trackAssets = _timelineAssset.GetRootTracks();
+        var trackAssets = _timelineAsset.GetRootTracks();
 
         foreach (var item in trackAssets)
         {

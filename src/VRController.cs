@@ -162,11 +162,11 @@ public class VRController : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends A HapticImupse, Don't Mess With The Values Its Broken
+    /// Sends A HapticImpulse, Don't Mess With The Values Its Broken
     /// </summary>
-    /// <param name="amplitude">How Intense The Imupse Is</param>
-    /// <param name="duration">How Long The Imupse Is</param>
-    public void SendHapticImpuse(float amplitude, float duration)
+    /// <param name="amplitude">How Intense The Impulse Is</param>
+    /// <param name="duration">How Long The Impulse Is</param>
+    public void SendHapticImpulse(float amplitude, float duration)
     {
         InputDevice device = InputDevices.GetDeviceAtXRNode(inputSource);
         float clampedAmp = Mathf.Clamp(amplitude, 0, 1);

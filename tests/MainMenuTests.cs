@@ -200,7 +200,7 @@ public class MainMenuTests : UnityTest
         Assert.Equal("fi", LocalizationManager.Instance.CurrentLanguage);
         Assert.Equal("Rusnaus", command.Line);
 
-        LocalizationManager.Instance.ChangeLanguge(Language.en);
+        LocalizationManager.Instance.ChangeLanguage(Language.en);
         Assert.Equal("Blasting", dialogue.Line);
         Assert.Equal("Charging", marker.NotebookMark);
         Assert.Equal("_missing", LocalizationManager.Instance.GetLocalization("_missing"));
