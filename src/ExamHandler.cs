@@ -14,12 +14,12 @@ public class ExamHandler : MonoBehaviour
         StartCoroutine(SetExamUIActive());
         // This runs in the same frame, before the coroutine makes the UI object active. The exam
         // is therefore set up while the UI is still inactive.
-        ActiveSelectedExam();
+        ActivateSelectedExam();
     }
 
-    private void ActiveSelectedExam()
+    private void ActivateSelectedExam()
     {
-        examUI.ActiveExam(ExamControl.Instance.SelectedExam);
+        examUI.ActivateExam(ExamControl.Instance.SelectedExam);
         GameManager.Instance.CurrentTask = ExamControl.Instance.SelectedExam;
     }
 

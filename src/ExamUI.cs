@@ -81,7 +81,7 @@ public class ExamUI : MonoBehaviour
 	/// <summary>
 	/// Chooses and shows the exam object for the task; any other task leaves currentExam unchanged.
 	/// </summary>
-	public void ActiveExam(Task task)
+	public void ActivateExam(Task task)
 	{
         switch(task)
         {

@@ -12,7 +12,7 @@ public class ImageExamQuestion : ExamQuestion
     /// <summary>
     /// -1 means no answer has been chosen yet. CheckAnswer treats this as a separate case.
     /// </summary>
-    int _selectedInt = -1;
+    int _selectedAnswer = -1;
 
     /// <summary>
     /// Each image is moved to a random sibling position 0–2 in turn. Later moves can shift earlier
@@ -31,8 +31,8 @@ public class ImageExamQuestion : ExamQuestion
     /// </summary>
     public override void SelectAnswer(int value)
     {
-        _selectedInt = value;
-        switch (_selectedInt)
+        _selectedAnswer = value;
+        switch (_selectedAnswer)
         {
             case 0:
                 imgSelect1.SetActive(true);
@@ -69,7 +69,7 @@ public class ImageExamQuestion : ExamQuestion
 
         // The correct marker is shown in every handled case. With no answer (-1), all markers are
         // shown. For 1 and 2, the matching incorrect marker is added.
-        switch (_selectedInt)
+        switch (_selectedAnswer)
         {
             case -1:
                 imgCorrect.SetActive(true);

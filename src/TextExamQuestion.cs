@@ -14,7 +14,7 @@ public class TextExamQuestion : ExamQuestion
     /// <summary>
     /// -1 means nothing is selected yet.
     /// </summary>
-    int _selectedInt = -1;
+    int _selectedAnswer = -1;
 
     protected override void RandomizeButtonOrder()
     {
@@ -31,8 +31,8 @@ public class TextExamQuestion : ExamQuestion
         // value.
         UISoundManager.instance.PlayButtonClickSound();
 
-        _selectedInt = value;
-        switch (_selectedInt)
+        _selectedAnswer = value;
+        switch (_selectedAnswer)
         {
             case 0:
                 select1.SetActive(true);
@@ -67,7 +67,7 @@ public class TextExamQuestion : ExamQuestion
 
         // correct1 is shown in every handled case, and with no answer all three markers appear.
         // For 1 and 2, the matching incorrect marker is added.
-        switch (_selectedInt)
+        switch (_selectedAnswer)
         {
             case -1:
                 correct1.SetActive(true);

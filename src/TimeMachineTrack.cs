@@ -14,11 +14,11 @@ public class TimeMachineTrack : TrackAsset
     {
         foreach (TimelineClip clip in GetClips())
         {
-            TimeMachineClip trackList = clip.asset as TimeMachineClip;
-            if (trackList != null)
+            TimeMachineClip timeMachineClip = clip.asset as TimeMachineClip;
+            if (timeMachineClip != null)
             {
-                trackList.TimeMachineBehaviour.CustomClipStart = clip.start;
-                trackList.TimeMachineBehaviour.Duration = clip.duration;
+                timeMachineClip.TimeMachineBehaviour.CustomClipStart = clip.start;
+                timeMachineClip.TimeMachineBehaviour.Duration = clip.duration;
             }
         }
         return ScriptPlayable<TimeMachineMixerBehaviour>.Create(graph, inputCount);

@@ -15,20 +15,20 @@ public class TimelineFadeReceiver : MonoBehaviour, INotificationReceiver
     }
     public void OnNotify(Playable origin, INotification notification, object context)
     {
-        if (notification is TimelineFadeMarker timeline)
+        if (notification is TimelineFadeMarker marker)
         {
             if (GameManager.Instance.IsInVR)
             {
-                switch (timeline.fadeType)
+                switch (marker.fadeType)
                 {
                     case TimelineFadeMarker.FadeType.FadeIn:
-                        _screenFadeVR.FadeIn(timeline.fadeTime);
+                        _screenFadeVR.FadeIn(marker.fadeTime);
                         break;
                     case TimelineFadeMarker.FadeType.FadeOut:
-                        _screenFadeVR.FadeOut(timeline.fadeTime);
+                        _screenFadeVR.FadeOut(marker.fadeTime);
                         break;
                     case TimelineFadeMarker.FadeType.EndFade:
-                        _screenFadeVR.FadeIn(timeline.fadeTime);
+                        _screenFadeVR.FadeIn(marker.fadeTime);
                         _playerUI.SetVRPosition();
                         _playerUI.OpenEndGameMenu();
                         GameManager.Instance.EndGame();
@@ -39,16 +39,16 @@ public class TimelineFadeReceiver : MonoBehaviour, INotificationReceiver
             }
             else
             {
-                switch (timeline.fadeType)
+                switch (marker.fadeType)
                 {
                     case TimelineFadeMarker.FadeType.FadeIn:
-                        _screenFade2D.FadeIn(timeline.fadeTime);
+                        _screenFade2D.FadeIn(marker.fadeTime);
                         break;
                     case TimelineFadeMarker.FadeType.FadeOut:
-                        _screenFade2D.FadeOut(timeline.fadeTime);
+                        _screenFade2D.FadeOut(marker.fadeTime);
                         break;
                     case TimelineFadeMarker.FadeType.EndFade:
-                        _screenFade2D.FadeIn(timeline.fadeTime);
+                        _screenFade2D.FadeIn(marker.fadeTime);
                         _playerUI.OpenEndGameMenu();
                         GameManager.Instance.EndGame();
                         break;

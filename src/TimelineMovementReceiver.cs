@@ -14,15 +14,15 @@ public class TimelineMovementReceiver : MonoBehaviour, INotificationReceiver
 
     public void OnNotify(Playable origin, INotification notification, object context)
     {
-        if (notification is TimelineMovementMarker timeline)
+        if (notification is TimelineMovementMarker marker)
         {
             if (GameManager.Instance.IsInVR)
             {
-                _vrMovement.TeleportPlayerTimeline(timeline.targetPos, timeline.targetRot);
+                _vrMovement.TeleportPlayerTimeline(marker.targetPos, marker.targetRot);
             }
             else
             {
-                _playerMovement.TeleportPlayerTimeline(timeline.targetPos, timeline.targetRot);
+                _playerMovement.TeleportPlayerTimeline(marker.targetPos, marker.targetRot);
             }
         }
     }
