@@ -17,9 +17,8 @@ public class ActionReceiver : MonoBehaviour, INotificationReceiver
             // Any notification pauses the timeline, including ones that are not ActionMarkers.
             TimelineManager.Instance.PauseTimeline();
             
-            if (notification is ActionMarker)
+            if (notification is ActionMarker marker)
             {
-                ActionMarker marker = (ActionMarker)notification;
                 // With the panel the trainee picks a command; without it every command runs, in
                 // list order.
                 if (marker.ShowPanel)

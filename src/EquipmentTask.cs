@@ -24,12 +24,11 @@ public class EquipmentTask : MonoBehaviour, INotificationReceiver
 
     public void OnNotify(Playable origin, INotification notification, object context)
     {
-        if(notification as EquipmentMarker != null)
+        if(notification is EquipmentMarker marker)
         {
             // The timeline is paused before the gear is shown, so the scene waits until
             // ContinueTimeline resumes it.
             TimelineManager.Instance.PauseTimeline();
-            EquipmentMarker marker = notification as EquipmentMarker;
             ActivateEquipment(marker.equipment);
             Obdeto.UISoundManager.instance.PlayObjectHighlightSound();
         }

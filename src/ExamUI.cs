@@ -57,9 +57,8 @@ public class ExamUI : MonoBehaviour
 	public void CheckAnswers()
 	{
 		Obdeto.UISoundManager.instance.PlayButtonClickSound();
-		var children = currentExam.ExamQuestions;
 		
-		foreach (var question in children)
+		foreach (var question in currentExam.ExamQuestions)
 		{
 			question.CheckAnswer();
 		}

@@ -46,7 +46,7 @@ public class LocalizationManager : MonoBehaviour
             // callers never receive null, and logs the setup error.
             if (instance == null)
             {
-                instance = FindObjectOfType(typeof(LocalizationManager)) as LocalizationManager;
+                instance = FindObjectOfType<LocalizationManager>();
 
                 if (!instance)
                 {

@@ -20,7 +20,6 @@ public class SubtitleTrack : TrackAsset
         }
 
         // One mixer input is created per clip on the track.
-        var mixer = ScriptPlayable<SubtitleTrackMixer>.Create(graph, inputCount);
-        return mixer;
+        return ScriptPlayable<SubtitleTrackMixer>.Create(graph, inputCount);
     }
 }

@@ -29,8 +29,6 @@ public class SubtitleTrackMixer : PlayableBehaviour
             // alpha stays 0 and the text is hidden.
             if (inputWeight > 0)
             {
-                ScriptPlayable<SubtitleBehavior> inputPlayable = (ScriptPlayable<SubtitleBehavior>)playable.GetInput(i);
-                SubtitleBehavior input = inputPlayable.GetBehaviour();
                 alpha = inputWeight;
             }
         }

@@ -48,7 +48,6 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => FindObjectOfType<T>(false);
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object =>
             (T)Host.Find(typeof(T), includeInactive).FirstOrDefault();
-        public static Object FindObjectOfType(Type type) => Host.Find(type, false).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object =>
             Host.Find(typeof(T), includeInactive).Cast<T>().ToArray();

@@ -94,8 +94,6 @@ namespace UnityEngine.Playables
         static PlayableNode Node<U>(U playable) where U : struct, IPlayable =>
             playable.GetHandle()._node ?? throw new InvalidOperationException("The playable is null.");
 
-        public static Playable GetInput<U>(this U playable, int inputIndex) where U : struct, IPlayable =>
-            new Playable { _node = Node(playable).inputs[inputIndex] };
         public static int GetInputCount<U>(this U playable) where U : struct, IPlayable => Node(playable).inputs.Count;
         public static float GetInputWeight<U>(this U playable, int inputIndex) where U : struct, IPlayable => Node(playable).weights[inputIndex];
     }
@@ -115,12 +113,6 @@ namespace UnityEngine.Playables
         public T GetBehaviour() => _node?.behaviour as T;
         public PlayableHandle GetHandle() => new PlayableHandle { _node = _node };
         public static implicit operator Playable(ScriptPlayable<T> playable) => new Playable { _node = playable._node };
-        public static explicit operator ScriptPlayable<T>(Playable playable)
-        {
-            if (playable._node != null && !(playable._node.behaviour is T))
-                throw new InvalidCastException($"Incompatible handle: cannot cast to ScriptPlayable<{typeof(T).Name}>");
-            return new ScriptPlayable<T> { _node = playable._node };
-        }
     }
 
     public abstract class PlayableBehaviour : IPlayableBehaviour, ICloneable
