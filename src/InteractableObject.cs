@@ -17,9 +17,9 @@ public class InteractableObject : MonoBehaviour
             _highlightObject = GetComponentInChildren<HighlightableObject>();
         }
 
-        // Layer 7 matches the mask of PlayerController's pointer raycast; on another layer the
+        // This layer is the mask of PlayerController's pointer raycast; on another layer the
         // object is never pointed at.
-        if (gameObject.layer != 7)
+        if (gameObject.layer != LayerMask.NameToLayer("InteractableObjects"))
         {
             Debug.LogError("This gameObject is not in the InteractableObjects layer and will not work properly!", gameObject);
         }

@@ -36,8 +36,8 @@ public class PlayerController : MonoBehaviour
     {
         _mousePos = value.ReadValue<Vector2>();
         _playerMovement.MousePos = _mousePos;
-        // Bit 7 matches the layer InteractableObject checks for; the ray reaches 100 units.
-        LayerMask pointableMask = 1 << 7; //use the InteractableObject layer
+        // The mask is the layer InteractableObject checks for; the ray reaches 100 units.
+        LayerMask pointableMask = LayerMask.GetMask("InteractableObjects"); //use the InteractableObject layer
         if (Physics.Raycast(_camera.ScreenPointToRay(_mousePos), out hit, 100f, pointableMask))
         {
             // Only slot 0 is written here; clearing it on a miss hides the highlight on the next
